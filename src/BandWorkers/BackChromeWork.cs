@@ -212,7 +212,7 @@ namespace SnsPro.BandWorkers
                 Dictionary<string, string> headers = new Dictionary<string, string>();
 
                 headers.Add("Url", backWorkAccount.bandListHeader["Url"]);
-                headers.Add("User-Agend", backWorkAccount.bandListHeader["User-Agent"]);
+                headers.Add("User-Agent", backWorkAccount.bandListHeader["User-Agent"]);
                 headers.Add("Content-Type", backWorkAccount.bandListHeader["Content-Type"]);
                 headers.Add("akey", backWorkAccount.bandListHeader["akey"]);
                 headers.Add("md", backWorkAccount.bandListHeader["md"]);

@@ -117,7 +117,7 @@ namespace SnsPro.BandWorkers
                 // The target address is carried in the header dictionary under "Url", the same way
                 // GetBandUserNo does it.
                 header.Add("Url", workAccount.bandListHeader["Url"]);
-                header.Add("User-Agend", workAccount.bandListHeader["User-Agent"]);
+                header.Add("User-Agent", workAccount.bandListHeader["User-Agent"]);
                 header.Add("Content-Type", workAccount.bandListHeader["Content-Type"]);
                 header.Add("akey", workAccount.bandListHeader["akey"]);
                 header.Add("md", workAccount.bandListHeader["md"]);

@@ -1,5 +1,4 @@
 using SnsPro.BandWorkers;
-using SnsPro.Enums;
 using SnsPro.Helper;
 using SnsPro.ViewModels;
 using System.Windows;
