@@ -22,7 +22,7 @@ namespace SnsPro
             else
             {
 
-                MainWindow window = new MainWindow();
+                Windows.Win_MainWindow window = new Windows.Win_MainWindow();
                 Module_Main._mainWindow = window;
 
                 var mainWindowModel = new ViewModels.MainWindowViewModel();

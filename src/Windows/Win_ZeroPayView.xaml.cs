@@ -46,6 +46,7 @@ namespace SnsPro.Windows
             GetMemberData();
             Web = new System.Windows.Forms.WebBrowser();
             Web.ScriptErrorsSuppressed = true;
+            Web.DocumentCompleted += web_Content_DocumentCompleted;
             WindowsFormsHost.Child = Web;
             Win = WindowsFormsHost;
 
@@ -91,6 +92,7 @@ namespace SnsPro.Windows
             //zerpay 월결제용(월결제 생성)
             Web = new System.Windows.Forms.WebBrowser();
             Web.ScriptErrorsSuppressed = true;
+            Web.DocumentCompleted += web_Content_DocumentCompleted;
             WindowsFormsHost.Child = Web;
             Win = WindowsFormsHost;
             try
@@ -130,6 +132,7 @@ namespace SnsPro.Windows
 
             Web = new System.Windows.Forms.WebBrowser();
             Web.ScriptErrorsSuppressed = true;
+            Web.DocumentCompleted += web_Content_DocumentCompleted;
             WindowsFormsHost.Child = Web;
             Win = WindowsFormsHost;
 
@@ -167,6 +170,7 @@ namespace SnsPro.Windows
 
             Web = new System.Windows.Forms.WebBrowser();
             Web.ScriptErrorsSuppressed = true;
+            Web.DocumentCompleted += web_Content_DocumentCompleted;
             WindowsFormsHost.Child = Web;
             Win = WindowsFormsHost;
 
