@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using OpenQA.Selenium;
+using OpenQA.Selenium.Chrome;
+using SnsPro.Helper;
+using SnsPro.Models;
+using SnsPro.ViewModels;
+
+namespace SnsPro.KakaoWorkers
+{
+    /// <summary>
+    /// Drives Chrome through Selenium for the KakaoStory tab: the login check and writing run in
+    /// the browser, while channels and posts are read as JSON with the account's cookies
+    /// (packetCookie). Every method returns false on failure with errorMsg saying why.
+    /// </summary>
+    public class KakaoChromeWork
+    {
+        /// <summary>
+        /// 카카오스토리 주소 (JSON 조회도 같은 주소)
+        /// </summary>
+        public static string storyUrl = "https://story.kakao.com";
+
+        public static string loginUrl = "https://accounts.kakao.com/login/?continue=https%3A%2F%2Fstory.kakao.com%2F";
+
+        //UI에 출력할 카카오 탭
+        public KakaoBackPostWorkViewModel kakaoBackPostWorkViewModel;
+
+        //크롬 드라이버
+        public IWebDriver driver = null;
+
+        //작업 계정
+        public KakaoWorkAccount mainKakaoWorkAccount { get; set; } = null;
+
+        //이미지 첨부 유무
+        public bool isUsingImg = false;
+
+        //크롬 창 보이기 유무 (false 면 headless)
+        public bool isUsingMonitor = false;
+
+        //작업실패시 해당 에러메시지
+        public string errorMsg = string.Empty;
+
+        public KakaoChromeWork(KakaoBackPostWorkViewModel kakaoView)
+        {
+            kakaoBackPostWorkViewModel = kakaoView;
+        }
+
+        /// <summary>
+        /// 크롬 실행 (이미 실행 중이면 그대로 사용)
+        /// </summary>
+        private void StartDriver()
+        {
+            if (driver != null)
+                return;
+
+            ChromeDriverService service = ChromeDriverService.CreateDefaultService();
+            service.HideCommandPromptWindow = true;
+
+            ChromeOptions options = new ChromeOptions();
+            if (!isUsingMonitor)
+                options.AddArgument("--headless=new");
+            options.AddArgument("--window-size=1280,900");
+
+            driver = new ChromeDriver(service, options);
+            driver.Manage().Timeouts().ImplicitWait = TimeSpan.FromSeconds(10);
+        }
+
+        /// <summary>
+        /// 계정 로그인 검증: 로그인 후 쿠키를 workCookies 와 packetCookie 에 보관한다.
+        /// </summary>
+        public bool KakaoWorkAccountCert(KakaoWorkAccount workAccount)
+        {
+            errorMsg = string.Empty;
+            mainKakaoWorkAccount = workAccount;
+
+            try
+            {
+                // 계정마다 새 세션으로 로그인
+                if (driver != null)
+                {
+                    driver.Quit();
+                    driver = null;
+                }
+                StartDriver();
+
+                driver.Navigate().GoToUrl(loginUrl);
+                driver.FindElement(By.Name("loginId")).SendKeys(workAccount.workAccountId);
+                driver.FindElement(By.Name("password")).SendKeys(workAccount.workAccountPwd);
+                driver.FindElement(By.CssSelector("button[type='submit']")).Click();
+
+                // 로그인이 끝나면 카카오스토리로 이동한다. (추가 인증은 창에서 직접 진행)
+                DateTime limit = DateTime.Now.AddSeconds(isUsingMonitor ? 120 : 30);
+                while (!driver.Url.StartsWith(storyUrl) && DateTime.Now < limit)
+                {
+                    Thread.Sleep(500);
+                }
+
+                if (!driver.Url.StartsWith(storyUrl))
+                {
+                    errorMsg = "[ " + workAccount.workAccountId + " ]계정 로그인 실패 : 아이디, 비밀번호 또는 추가 인증을 확인해주세요.";
+                    return false;
+                }
+
+                workAccount.workCookies = driver.Manage().Cookies.AllCookies.ToList();
+                workAccount.packetCookie = new CookieContainer();
+                foreach (OpenQA.Selenium.Cookie cookie in workAccount.workCookies)
+                {
+                    workAccount.packetCookie.Add(new System.Net.Cookie(cookie.Name, cookie.Value, cookie.Path, cookie.Domain));
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMsg = "[ " + workAccount.workAccountId + " ]계정 검증 중 오류 : " + ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 검증된 계정의 채널 목록: 첫 줄은 "내 피드"(url 없음), 그 뒤로 운영 중인 채널.
+        /// </summary>
+        public bool SetChannels()
+        {
+            errorMsg = string.Empty;
+            KakaoWorkAccount workAccount = mainKakaoWorkAccount;
+
+            List<Chanel> chanelList = ReadChannels(workAccount.packetCookie);
+            if (chanelList == null)
+            {
+                errorMsg = "[ " + workAccount.workAccountId + " ]계정의 채널 목록을 읽을 수 없습니다.";
+                return false;
+            }
+
+            DispatcherService.Invoke(() =>
+            {
+                workAccount.workAccountChanelList.Clear();
+                workAccount.workAccountChanelList.Add(new Chanel { name = "내 피드" });
+                foreach (Chanel chanel in chanelList)
+                {
+                    workAccount.workAccountChanelList.Add(chanel);
+                }
+            });
+
+            return true;
+        }
+
+        /// <summary>
+        /// 운영 중인 채널 (url 은 채널 아이디). Null when the answer is not the expected JSON.
+        /// </summary>
+        public static List<Chanel> ReadChannels(CookieContainer cookies)
+        {
+            try
+            {
+                JObject answer = JObject.Parse(GetJson(storyUrl + "/a/ch/my", cookies));
+
+                return answer["channels"].Select(channel => new Chanel
+                {
+                    url = channel["id"].ToString(),
+                    name = channel["name"].ToString(),
+                    memberCnt = channel["member_count"].ToString()
+                }).ToList();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 피드 게시글 가져오기 (workId: 피드 주인 아이디)
+        /// </summary>
+        public bool GetMyFeedPost(KakaoWorkAccount workAccount, string workId)
+        {
+            return GetPost(workAccount, storyUrl + "/a/profiles/" + workId + "/activities");
+        }
+
+        /// <summary>
+        /// 채널 게시글 가져오기 (workId: 채널 아이디)
+        /// </summary>
+        public bool GetChannelPost(KakaoWorkAccount workAccount, string workId)
+        {
+            return GetPost(workAccount, storyUrl + "/a/ch/" + workId + "/activities");
+        }
+
+        private bool GetPost(KakaoWorkAccount workAccount, string url)
+        {
+            errorMsg = string.Empty;
+
+            if (workAccount == null || !workAccount.isCert)
+            {
+                errorMsg = "게시글을 조회할 검증된 계정을 선택해주세요.";
+                return false;
+            }
+
+            List<Post> postList = ReadPosts(url, workAccount.packetCookie);
+            if (postList == null)
+            {
+                errorMsg = "게시글을 읽을 수 없습니다. 주소와 계정을 확인해주세요.";
+                return false;
+            }
+
+            foreach (Post post in postList)
+            {
+                DispatcherService.Invoke(() =>
+                {
+                    post.idx = (kakaoBackPostWorkViewModel.postList.Count + 1).ToString();
+                    kakaoBackPostWorkViewModel.postList.Add(post);
+                });
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads an activities answer, a JSON array whose items carry content, permalink and
+        /// media[].origin_url. Null when the answer is not that array.
+        /// </summary>
+        public static List<Post> ReadPosts(string url, CookieContainer cookies)
+        {
+            try
+            {
+                JArray activities = JArray.Parse(GetJson(url, cookies));
+                var postList = new List<Post>();
+
+                foreach (JToken activity in activities)
+                {
+                    Post post = new Post();
+                    post.tick = DateTime.Now.Ticks.ToString();
+                    post.postContent = activity["content"].ToString();
+                    post.postDisplayContent = post.postContent.Replace("\r", string.Empty).Replace("\n", " ");
+                    post.postLinkPath = activity["permalink"].ToString();
+
+                    foreach (JToken media in activity["media"] ?? new JArray())
+                    {
+                        post.postImageList.Add(new PostImage { webUrl = media["origin_url"].ToString() });
+                    }
+                    post.postImageCnt = post.postImageList.Count.ToString();
+
+                    postList.Add(post);
+                }
+
+                return postList;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static string GetJson(string url, CookieContainer cookies)
+        {
+            var headers = new Dictionary<string, string>
+            {
+                { "Accept", "application/json" },
+                { "X-Requested-With", "XMLHttpRequest" },
+                { "Referer", storyUrl + "/" }
+            };
+
+            return WebController.GET(url, cookies, Encoding.UTF8, null, headers);
+        }
+
+        /// <summary>
+        /// 내 피드에 글쓰기 (공개범위는 계정의 workPublic)
+        /// </summary>
+        public bool KakaoWriteInMyFeed(KakaoWorkAccount workAccount, Post post)
+        {
+            return Write(workAccount, post, storyUrl + "/", workAccount.workPublic);
+        }
+
+        /// <summary>
+        /// 계정의 작업 채널(workAccountChanel)에 글쓰기
+        /// </summary>
+        public bool KakaoWriteInChannel(KakaoWorkAccount workAccount, Post post)
+        {
+            return Write(workAccount, post, storyUrl + "/ch/" + workAccount.workAccountChanel.url, string.Empty);
+        }
+
+        private bool Write(KakaoWorkAccount workAccount, Post post, string pageUrl, string workPublic)
+        {
+            errorMsg = string.Empty;
+            mainKakaoWorkAccount = workAccount;
+
+            try
+            {
+                StartDriver();
+
+                // 계정의 쿠키로 로그인 상태를 만든다.
+                driver.Navigate().GoToUrl(storyUrl + "/");
+                driver.Manage().Cookies.DeleteAllCookies();
+                foreach (OpenQA.Selenium.Cookie cookie in workAccount.workCookies)
+                {
+                    driver.Manage().Cookies.AddCookie(cookie);
+                }
+                driver.Navigate().GoToUrl(pageUrl);
+
+                driver.FindElement(By.CssSelector("[data-part='write'] [contenteditable='true']")).Click();
+                driver.FindElement(By.CssSelector("[data-part='write'] [contenteditable='true']")).SendKeys(post.postContent);
+
+                if (isUsingImg)
+                {
+                    var imagePaths = post.postImageList.Where(image => !image.fileFullPath.Equals(string.Empty)).Select(image => image.fileFullPath).ToList();
+                    if (imagePaths.Count > 0)
+                    {
+                        driver.FindElement(By.CssSelector("[data-part='write'] input[type='file']")).SendKeys(string.Join("\n", imagePaths));
+                        Thread.Sleep(2000 * imagePaths.Count);
+                    }
+                }
+
+                if (!workPublic.Equals(string.Empty))
+                {
+                    driver.FindElement(By.CssSelector("[data-part='write'] [data-kant-group='permission']")).Click();
+                    driver.FindElement(By.XPath("//*[@data-part='write']//li[normalize-space()='" + workPublic + "']")).Click();
+                }
+
+                driver.FindElement(By.CssSelector("[data-part='write'] button[data-kant-id='post']")).Click();
+                Thread.Sleep(3000);
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                errorMsg = "[ " + workAccount.workAccountId + " ]계정 글쓰기 실패 : " + ex.Message;
+                return false;
+            }
+        }
+    }
+}
