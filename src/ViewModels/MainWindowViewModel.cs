@@ -97,7 +97,8 @@ namespace SnsPro.ViewModels
             // 저장된 설정(자동로그인, 아이디)을 로그인 뷰모델보다 먼저 읽는다.
             Module_Main.ReadEnvironmentInfo();
 
-            CheckUpdate();
+            // 창이 보인 뒤에 묻는다 (보이기 전의 창은 질문창의 Owner 가 될 수 없다).
+            Module_Main._mainWindow.Dispatcher.BeginInvoke(new Action(CheckUpdate));
 
             onlineDefaultViewModel = new OnlineDefaultViewModel(this);
             RegisterViewModel = new RegisterViewModel(this);
