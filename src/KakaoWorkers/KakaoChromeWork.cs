@@ -110,7 +110,14 @@ namespace SnsPro.KakaoWorkers
                 workAccount.packetCookie = new CookieContainer();
                 foreach (OpenQA.Selenium.Cookie cookie in workAccount.workCookies)
                 {
-                    workAccount.packetCookie.Add(new System.Net.Cookie(cookie.Name, cookie.Value, cookie.Path, cookie.Domain));
+                    try
+                    {
+                        workAccount.packetCookie.Add(new System.Net.Cookie(cookie.Name, cookie.Value, cookie.Path ?? "/", cookie.Domain));
+                    }
+                    catch (CookieException)
+                    {
+                        // A value that CookieContainer cannot hold (a comma, say) stays in the browser only.
+                    }
                 }
 
                 return true;
@@ -290,12 +297,14 @@ namespace SnsPro.KakaoWorkers
             {
                 StartDriver();
 
-                // 계정의 쿠키로 로그인 상태를 만든다.
+                // 계정의 쿠키로 로그인 상태를 만든다. (지금 주소의 도메인 쿠키만 넣을 수 있다)
                 driver.Navigate().GoToUrl(storyUrl + "/");
                 driver.Manage().Cookies.DeleteAllCookies();
+                string storyHost = new Uri(storyUrl).Host;
                 foreach (OpenQA.Selenium.Cookie cookie in workAccount.workCookies)
                 {
-                    driver.Manage().Cookies.AddCookie(cookie);
+                    if (storyHost.EndsWith(cookie.Domain.TrimStart('.')))
+                        driver.Manage().Cookies.AddCookie(cookie);
                 }
                 driver.Navigate().GoToUrl(pageUrl);
 
