@@ -1582,7 +1582,7 @@ namespace SnsPro.ViewModels
                         // 글쓰기
                         AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 " + postIdx + " / " + workPostCnt + " 작업중");
                         WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 " + postIdx + " / " + workPostCnt + " 작업중");
-                        // linkedUrl "1" marks a confirmed post. On failure, "writer Error" and
+                        // linkedUrl "1" marks a confirmed post. On failure, "write Error" and
                         // "move Error" only change the log text, and every failure path still
                         // counts one failure and sleeps.
                         if (backChromeWorker.PostBackWork(workAccount, workPost) && backChromeWorker.linkedUrl == "1")
@@ -1630,7 +1630,7 @@ namespace SnsPro.ViewModels
                                 break;
                             }
 
-                            if (backChromeWorker.linkedUrl.Equals("writer Error"))
+                            if (backChromeWorker.linkedUrl.Equals("write Error"))
                             {
                                 AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 글쓰기 불가능");
                                 WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 글쓰기 불가능");

@@ -1233,6 +1233,7 @@ namespace SnsPro.ViewModels
                     {
                         workAccount.isCert = true;
                         AddLog("[ " + workAccount.workAccountId + " ]계정 검증 성공하였습니다.");
+                        KakaoWorkAccountJsonEdit(workAccount);
                         AddLog("[ " + workAccount.workAccountId + " ]계정의 채널을 조회합니다.");
                         WorkLogModify("[ " + workAccount.workAccountId + " ]계정 채널 조회 중");
                         if (kakaoChromeWorker.SetChannels())
