@@ -212,14 +212,14 @@ namespace SnsPro.KakaoWorkers
                 return false;
             }
 
-            foreach (Post post in postList)
+            DispatcherService.Invoke(() =>
             {
-                DispatcherService.Invoke(() =>
+                foreach (Post post in postList)
                 {
                     post.idx = (kakaoBackPostWorkViewModel.postList.Count + 1).ToString();
                     kakaoBackPostWorkViewModel.postList.Add(post);
-                });
-            }
+                }
+            });
 
             return true;
         }
