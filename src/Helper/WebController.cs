@@ -24,7 +24,7 @@ namespace SnsPro.Helper
                 request.ContentType = "application/x-www-form-urlencoded";
                 WriteBody(request, string.Join("&", form.Select(pair => pair.Key + "=" + pair.Value)), encoding ?? Encoding.UTF8);
 
-                return ReadText(request, encoding ?? Encoding.UTF8, null);
+                return ReadText(request, encoding ?? Encoding.UTF8);
             }
             catch (Exception)
             {
@@ -40,7 +40,7 @@ namespace SnsPro.Helper
                 request.AllowAutoRedirect = allowAutoRedirect;
                 SetHeaders(request, headers);
 
-                return ReadText(request, encoding ?? Encoding.UTF8, null);
+                return ReadText(request, encoding ?? Encoding.UTF8);
             }
             catch (Exception)
             {
@@ -49,7 +49,7 @@ namespace SnsPro.Helper
         }
 
         /// <summary>
-        /// The address is headers["Url"]; the answer's headers are written back into headers.
+        /// The address is headers["Url"].
         /// </summary>
         public static string Post(ref Dictionary<string, string> headers, string body, CookieContainer cookies, IWebProxy proxy = null, bool allowAutoRedirect = true)
         {
@@ -60,7 +60,7 @@ namespace SnsPro.Helper
                 SetHeaders(request, headers);
                 WriteBody(request, body, Encoding.UTF8);
 
-                return ReadText(request, Encoding.UTF8, headers);
+                return ReadText(request, Encoding.UTF8);
             }
             catch (Exception)
             {
@@ -138,16 +138,11 @@ namespace SnsPro.Helper
             }
         }
 
-        private static string ReadText(HttpWebRequest request, Encoding encoding, Dictionary<string, string> answerHeaders)
+        private static string ReadText(HttpWebRequest request, Encoding encoding)
         {
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (WebResponse response = request.GetResponse())
             using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
             {
-                if (answerHeaders != null)
-                {
-                    foreach (string key in response.Headers.AllKeys)
-                        answerHeaders[key] = response.Headers[key];
-                }
                 return reader.ReadToEnd();
             }
         }

@@ -17,7 +17,7 @@ namespace SnsPro.ViewModels
         {
             var dispatcher = Application.Current?.Dispatcher;
 
-            if (dispatcher == null || dispatcher.CheckAccess() || dispatcher.HasShutdownStarted)
+            if (dispatcher == null || dispatcher.CheckAccess())
                 action();
             else
                 dispatcher.Invoke(action);

@@ -11,7 +11,6 @@ namespace CefSharp
 {
     public interface IWebBrowser
     {
-        string Address { get; }
         IBrowser GetBrowser();
     }
 
@@ -158,7 +157,7 @@ namespace CefSharp
         public bool IsLoading { get; }
     }
 
-    public enum CefJsDialogType { Alert, Confirm, Prompt }
+    public enum CefJsDialogType { Alert }
 
     public interface IJsDialogCallback : IDisposable
     {
@@ -172,10 +171,10 @@ namespace CefSharp
         void OnDialogClosed(IWebBrowser chromiumWebBrowser, IBrowser browser);
     }
 
-    public enum CefFileDialogMode { Open }
+    public enum CefFileDialogMode { }
 
     [Flags]
-    public enum CefFileDialogFlags { None = 0 }
+    public enum CefFileDialogFlags { }
 
     public interface IFileDialogCallback : IDisposable
     {

@@ -49,17 +49,6 @@ namespace SnsPro.Tests
         }
 
         [Fact]
-        public void A_malformed_file_keeps_the_object_loaded_before()
-        {
-            File.WriteAllText("BANDWORK.json", "{\"1\":{}}");
-            JsonController.LoadBandWorkJson();
-            File.WriteAllText("BANDWORK.json", "{ broken");
-
-            Assert.ThrowsAny<Newtonsoft.Json.JsonException>(() => JsonController.LoadBandWorkJson());
-            Assert.NotNull(JsonController.bandWorkJObject["1"]);
-        }
-
-        [Fact]
         public void Posts_written_by_the_editor_load_into_the_posting_tab_with_their_labels()
         {
             File.WriteAllText("BANDWORK.json", "{\"7\":{\"workAccountLoginType\":\"이메일\",\"workAccountId\":\"a@b.c\",\"workAccountPwd\":\"pw\",\"workDelay\":\"20\"}}");

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
@@ -10,8 +9,8 @@ using System.Threading;
 namespace SnsPro.Tests
 {
     /// <summary>
-    /// An HttpListener on 127.0.0.1 that answers every request with Body and AnswerHeaders and
-    /// keeps what the last request sent.
+    /// An HttpListener on 127.0.0.1 that answers every request with Body and keeps
+    /// what the last request sent.
     /// </summary>
     public sealed class TestServer : IDisposable
     {
@@ -19,7 +18,6 @@ namespace SnsPro.Tests
         readonly Thread thread;
 
         public string Body = "";
-        public Dictionary<string, string> AnswerHeaders = new Dictionary<string, string>();
 
         public string Method;
         public string Path;
@@ -59,8 +57,6 @@ namespace SnsPro.Tests
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     RequestBody = reader.ReadToEnd();
 
-                foreach (var header in AnswerHeaders)
-                    context.Response.Headers[header.Key] = header.Value;
                 byte[] data = Encoding.UTF8.GetBytes(Body);
                 context.Response.ContentLength64 = data.Length;
                 context.Response.OutputStream.Write(data, 0, data.Length);

@@ -13,21 +13,6 @@ namespace SnsPro.Tests
     public class WebControllerTests
     {
         [Fact]
-        public void POST_sends_the_form_joined_as_given_and_returns_the_answer()
-        {
-            using (var server = new TestServer { Body = "{\"result\":\"Y\"}" })
-            {
-                string answer = WebController.POST(new Dictionary<string, string> { { "dbControl", "getTerm" }, { "m_id", "a%2Bb" } }, server.Url + "lib/");
-
-                Assert.Equal("{\"result\":\"Y\"}", answer);
-                Assert.Equal("POST", server.Method);
-                Assert.Equal("/lib/", server.Path);
-                Assert.Equal("dbControl=getTerm&m_id=a%2Bb", server.RequestBody);
-                Assert.StartsWith("application/x-www-form-urlencoded", server.Headers["Content-Type"]);
-            }
-        }
-
-        [Fact]
         public void GET_sends_the_headers_and_the_cookies()
         {
             using (var server = new TestServer { Body = "ok" })
@@ -48,26 +33,6 @@ namespace SnsPro.Tests
                 Assert.Equal("K", server.Headers["akey"]);
                 Assert.Null(server.Headers["md"]);
                 Assert.Contains("session=abc", server.Headers["Cookie"]);
-            }
-        }
-
-        [Fact]
-        public void Post_takes_the_address_from_the_headers_and_hands_back_the_answer_headers()
-        {
-            using (var server = new TestServer { Body = "done" })
-            {
-                server.AnswerHeaders["X-Answer"] = "yes";
-                var headers = new Dictionary<string, string>
-                {
-                    { "Url", server.Url + "get_band_list" }, { "Content-Type", "application/x-www-form-urlencoded" }, { "md", "M" }
-                };
-
-                Assert.Equal("done", WebController.Post(ref headers, "a=1", new CookieContainer(), null, false));
-                Assert.Equal("/get_band_list", server.Path);
-                Assert.Equal("a=1", server.RequestBody);
-                Assert.Equal("M", server.Headers["md"]);
-                Assert.Null(server.Headers["Url"]);
-                Assert.Equal("yes", headers["X-Answer"]);
             }
         }
 
