@@ -1,6 +1,6 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf (the Windows tray icon), which no package registry here
-// serves. It is a plain element that holds a DataContext and a ContextMenu and puts no icon in a
-// tray.
+// serves. It is a plain element that holds a DataContext, a ContextMenu, an icon and a tooltip and
+// puts nothing in a tray.
 using System;
 using System.Windows;
 
@@ -8,6 +8,10 @@ namespace Hardcodet.Wpf.TaskbarNotification
 {
     public class TaskbarIcon : FrameworkElement, IDisposable
     {
+        public System.Drawing.Icon Icon { get; set; }
+
+        public string ToolTipText { get; set; }
+
         public void Dispose()
         {
         }
