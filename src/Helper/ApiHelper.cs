@@ -858,6 +858,7 @@ namespace SnsPro.Helper
                     else if (((string)JOBJ_RET["result"]).Equals("PAY"))
                     {
                         Module_Main.IsPay = false;
+                        ViewModels.DispatcherService.Invoke(() => (Module_Main._mainWindow.DataContext as ViewModels.MainWindowViewModel).PayExpired());
                     }
 
                     Thread.Sleep(1800000);

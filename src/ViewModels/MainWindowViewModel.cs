@@ -57,13 +57,16 @@ namespace SnsPro.ViewModels
 
         private int _VisibleIDX = (int)Win_MainWindow.WINDOW_IDX.Login;
         /// <summary>
-        /// The page shown; -1 hides every page. Showing a page runs its own reset first.
+        /// The page shown; -1 hides every page. Showing a page runs its own reset first. While the
+        /// use has expired (Module_Main.IsPay false) the payment page stands in for the default page.
         /// </summary>
         public int VisibleIDX
         {
             get { return _VisibleIDX; }
             set
             {
+                if (value == (int)Win_MainWindow.WINDOW_IDX.Default && !Module_Main.IsPay)
+                    value = (int)Win_MainWindow.WINDOW_IDX.Payment;
                 ResetPage(value);
                 _VisibleIDX = value;
                 OnPropertyChanged("VisibleIDX");
@@ -113,6 +116,15 @@ namespace SnsPro.ViewModels
             OnlineLoginViewModel = new OnlineLoginViewModel(this);
         }
 
+        /// <summary>
+        /// PayCheck found the use expired: the work tabs give way to the payment page.
+        /// </summary>
+        public void PayExpired()
+        {
+            if (VisibleIDX == (int)Win_MainWindow.WINDOW_IDX.Default)
+                VisibleIDX = (int)Win_MainWindow.WINDOW_IDX.Payment;
+        }
+
         public void HideGrid()
         {
             _VisibleIDX = -1;
@@ -142,6 +154,9 @@ namespace SnsPro.ViewModels
                     onlineDefaultViewModel.Initialize();
                     break;
                 case Win_MainWindow.WINDOW_IDX.Payment:
+                    if (!Module_Main.IsPay)
+                        onlineDefaultViewModel.CurrentPageViewModel = null;
+                    PaymentViewModel.Period = PaymentViewModel.PeriodList[0];
                     Module_Main.bankInformation = ApiHelper.GetBankInfo().resultData as BankInformation;
                     PaymentViewModel.Init();
                     break;

@@ -46,5 +46,25 @@ namespace SnsPro.Windows
             var passwordBox = (PasswordBox)sender;
             passwordBox.DataContext?.GetType().GetProperty((string)passwordBox.Tag).SetValue(passwordBox.DataContext, passwordBox.Password);
         }
+
+        /// <summary>
+        /// A page is shown after its reset: its PasswordBox shows what the view model now holds, so
+        /// a reset that empties the password empties the box too.
+        /// </summary>
+        private void PasswordBox_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var passwordBox = (PasswordBox)sender;
+            if (passwordBox.IsVisible && passwordBox.DataContext != null)
+                passwordBox.Password = (string)passwordBox.DataContext.GetType().GetProperty((string)passwordBox.Tag).GetValue(passwordBox.DataContext) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// Choosing a period recomputes the price.
+        /// </summary>
+        private void Period_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0)
+                (((FrameworkElement)sender).DataContext as PaymentViewModel)?.MonthChangeCommand.Execute(null);
+        }
     }
 }
