@@ -325,8 +325,11 @@ namespace SnsPro.ViewModels
                                         
                                         if (aa.Equals(bb))
                                         {
-                                            
+                                            // The view clears a chosen label that is replaced:
+                                            // the account keeps its post under the new label.
+                                            bool isChosen = x1.displayContentList[i].Equals(x1.displayContent);
                                             x1.displayContentList[i] = aa + " : " + postTitle;
+                                            if (isChosen) x1.displayContent = x1.displayContentList[i];
                                         }
                                     }
                                 }
