@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
@@ -266,19 +265,6 @@ namespace SnsPro.ViewModels
                     _ReserveWorkCommand = new RelayCommand(param => ReserveWork());
                 }
                 return _ReserveWorkCommand;
-            }
-        }
-
-        private ICommand _WorkResultSaveCommand;
-        public ICommand WorkResultSaveCommand
-        {
-            get
-            {
-                if (_WorkResultSaveCommand == null)
-                {
-                    _WorkResultSaveCommand = new RelayCommand(param => WorkResultSave());
-                }
-                return _WorkResultSaveCommand;
             }
         }
 
@@ -790,32 +776,6 @@ namespace SnsPro.ViewModels
                 Thread.Sleep(int.Parse(workAccount.workDelay) * 1000);
 
                 bandIdx++;
-            }
-        }
-
-        // 작업로그 저장
-        public void WorkResultSave()
-        {
-            if (workResultText.Equals(string.Empty))
-            {
-                Module_Main.ShowMessageBox("", "저장할 로그내역이 없습니다.");
-                return;
-            }
-
-            try
-            {
-                string fileName = "[ SNS등록기PRO_밴드_등록탭_" + DateTime.Now.ToString("yyyyMMddhhmm") + " ] 로그내역.txt";
-                string textPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), fileName);
-
-                StreamWriter sw = File.AppendText(textPath);
-                sw.WriteLine(workResultText);
-                sw.Close();
-
-                Module_Main.ShowMessageBox("", "바탕화면에 로그가 저장되었습니다.");
-            }
-            catch (Exception ex)
-            {
-                Module_Main.ShowMessageBox("", "로그내역 저장 중 예외상황 발생하여 저장 실패되었습니다. :: " + ex.ToString());
             }
         }
 

@@ -12,13 +12,24 @@ namespace SnsPro.Views
     public partial class BandBackPostWorkView : UserControl
     {
         /// <summary>
-        /// Only loads its XAML, which holds an empty Grid; there is no behaviour here.
+        /// Loads its XAML, which binds the backup tab's BandBackPostWorkViewModel.
         /// </summary>
         public BandBackPostWorkView()
         {
             InitializeComponent();
         }
 
-       
+        /// <summary>
+        /// Opening the account or band list says when there is nothing to choose.
+        /// </summary>
+        private void Account_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((BandBackPostWorkViewModel)DataContext).ImportAccountCommand.Execute(null);
+        }
+
+        private void Band_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((BandBackPostWorkViewModel)DataContext).AccountBandListCommand.Execute(null);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using SnsPro.ViewModels;
 using System.Windows.Controls;
 
 namespace SnsPro.Views
@@ -10,6 +11,14 @@ namespace SnsPro.Views
         public KakaoBackPostWorkView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Opening the account list says when there is no verified account.
+        /// </summary>
+        private void Account_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((KakaoBackPostWorkViewModel)DataContext).ImportAccountCommand.Execute(null);
         }
     }
 }
