@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using OpenQA.Selenium;
@@ -127,10 +128,17 @@ namespace SnsPro.KakaoWorkers
                 errorMsg = "[ " + workAccount.workAccountId + " ]계정 검증 중 오류 : " + ex.Message;
                 return false;
             }
+            finally
+            {
+                // 검증이 끝나면 크롬을 닫는다. (글쓰기는 자기 크롬을 띄운다)
+                driver?.Quit();
+                driver = null;
+            }
         }
 
         /// <summary>
         /// 검증된 계정의 채널 목록: 첫 줄은 "내 피드"(url 없음), 그 뒤로 운영 중인 채널.
+        /// "내 피드" is listed even when the channels cannot be read.
         /// </summary>
         public bool SetChannels()
         {
@@ -138,22 +146,22 @@ namespace SnsPro.KakaoWorkers
             KakaoWorkAccount workAccount = mainKakaoWorkAccount;
 
             List<Chanel> chanelList = ReadChannels(workAccount.packetCookie);
-            if (chanelList == null)
-            {
-                errorMsg = "[ " + workAccount.workAccountId + " ]계정의 채널 목록을 읽을 수 없습니다.";
-                return false;
-            }
 
             DispatcherService.Invoke(() =>
             {
                 workAccount.workAccountChanelList.Clear();
                 workAccount.workAccountChanelList.Add(new Chanel { name = "내 피드" });
-                foreach (Chanel chanel in chanelList)
+                foreach (Chanel chanel in chanelList ?? new List<Chanel>())
                 {
                     workAccount.workAccountChanelList.Add(chanel);
                 }
             });
 
+            if (chanelList == null)
+            {
+                errorMsg = "[ " + workAccount.workAccountId + " ]계정의 채널 목록을 읽을 수 없습니다.";
+                return false;
+            }
             return true;
         }
 
@@ -205,31 +213,47 @@ namespace SnsPro.KakaoWorkers
                 return false;
             }
 
-            List<Post> postList = ReadPosts(url, workAccount.packetCookie);
-            if (postList == null)
-            {
-                errorMsg = "게시글을 읽을 수 없습니다. 주소와 계정을 확인해주세요.";
-                return false;
-            }
-
-            DispatcherService.Invoke(() =>
+            bool isRead = ReadAllPosts(url, workAccount.packetCookie, postList => DispatcherService.Invoke(() =>
             {
                 foreach (Post post in postList)
                 {
                     post.idx = (kakaoBackPostWorkViewModel.postList.Count + 1).ToString();
                     kakaoBackPostWorkViewModel.postList.Add(post);
                 }
-            });
+            }));
+
+            if (!isRead)
+                errorMsg = "게시글을 읽을 수 없습니다. 주소와 계정을 확인해주세요.";
+            return isRead;
+        }
+
+        /// <summary>
+        /// Reads every page of an activities answer, handing each page's posts to addPage as it
+        /// comes: the next page is asked with since=(the last activity's id) until an empty
+        /// answer. False when an answer is not the expected array.
+        /// </summary>
+        public static bool ReadAllPosts(string url, CookieContainer cookies, Action<List<Post>> addPage)
+        {
+            string since = null;
+            do
+            {
+                List<Post> postList = ReadPosts(since == null ? url : url + "?since=" + Uri.EscapeDataString(since), cookies, out since);
+                if (postList == null)
+                    return false;
+                addPage(postList);
+            } while (since != null);
 
             return true;
         }
 
         /// <summary>
-        /// Reads an activities answer, a JSON array whose items carry content, permalink and
-        /// media[].origin_url. Null when the answer is not that array.
+        /// Reads one activities answer, a JSON array whose items carry id, content, permalink and
+        /// media[].origin_url; a missing one is left empty. lastId is the last item's id, null for
+        /// an empty answer. Null when the answer is not that array.
         /// </summary>
-        public static List<Post> ReadPosts(string url, CookieContainer cookies)
+        private static List<Post> ReadPosts(string url, CookieContainer cookies, out string lastId)
         {
+            lastId = null;
             try
             {
                 JArray activities = JArray.Parse(GetJson(url, cookies));
@@ -239,23 +263,26 @@ namespace SnsPro.KakaoWorkers
                 {
                     Post post = new Post();
                     post.tick = DateTime.Now.Ticks.ToString();
-                    post.postContent = activity["content"].ToString();
+                    post.postContent = (string)activity["content"] ?? string.Empty;
                     post.postDisplayContent = post.postContent.Replace("\r", string.Empty).Replace("\n", " ");
-                    post.postLinkPath = activity["permalink"].ToString();
+                    post.postLinkPath = (string)activity["permalink"] ?? string.Empty;
 
                     foreach (JToken media in activity["media"] ?? new JArray())
                     {
-                        post.postImageList.Add(new PostImage { webUrl = media["origin_url"].ToString() });
+                        if (media["origin_url"] != null)
+                            post.postImageList.Add(new PostImage { webUrl = media["origin_url"].ToString() });
                     }
                     post.postImageCnt = post.postImageList.Count.ToString();
 
                     postList.Add(post);
+                    lastId = (string)activity["id"];
                 }
 
                 return postList;
             }
             catch (Exception)
             {
+                lastId = null;
                 return null;
             }
         }
@@ -309,7 +336,9 @@ namespace SnsPro.KakaoWorkers
                 driver.Navigate().GoToUrl(pageUrl);
 
                 driver.FindElement(By.CssSelector("[data-part='write'] [contenteditable='true']")).Click();
-                driver.FindElement(By.CssSelector("[data-part='write'] [contenteditable='true']")).SendKeys(post.postContent);
+                // The {…} marker lines (title, link, images) are not typed, as BackChromeWork leaves them out.
+                string content = string.Join("\n", Regex.Split(post.postContent, @"(?isx){[^}]*?}").Select(piece => piece.Trim()).Where(piece => piece.Length > 0));
+                driver.FindElement(By.CssSelector("[data-part='write'] [contenteditable='true']")).SendKeys(content);
 
                 if (isUsingImg)
                 {

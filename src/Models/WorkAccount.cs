@@ -161,6 +161,7 @@ namespace SnsPro.Models {
         /// </summary>
         string _workAccountChanelCount = "0";
         public CookieContainer packetCookie = new CookieContainer();
+        [JsonIgnore]
         public List<OpenQA.Selenium.Cookie> workCookies = new List<OpenQA.Selenium.Cookie>();
         public ObservableCollection<Chanel> workAccountChanelList {
             get {

@@ -9,8 +9,8 @@ using System.Threading;
 namespace SnsPro.Tests
 {
     /// <summary>
-    /// An HttpListener on 127.0.0.1 that answers every request with Body and keeps
-    /// what the last request sent.
+    /// An HttpListener on 127.0.0.1 that answers every request with Body (or what Answer gives for
+    /// its path) and keeps what the last request sent.
     /// </summary>
     public sealed class TestServer : IDisposable
     {
@@ -18,6 +18,7 @@ namespace SnsPro.Tests
         readonly Thread thread;
 
         public string Body = "";
+        public Func<string, string> Answer;
 
         public string Method;
         public string Path;
@@ -57,7 +58,7 @@ namespace SnsPro.Tests
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     RequestBody = reader.ReadToEnd();
 
-                byte[] data = Encoding.UTF8.GetBytes(Body);
+                byte[] data = Encoding.UTF8.GetBytes(Answer != null ? Answer(Path) : Body);
                 context.Response.ContentLength64 = data.Length;
                 context.Response.OutputStream.Write(data, 0, data.Length);
                 context.Response.Close();
