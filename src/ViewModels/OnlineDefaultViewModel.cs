@@ -81,11 +81,11 @@ namespace SnsPro.ViewModels
         #endregion
 
         /// <summary>
-        /// 기본 화면 표시: 결제된 사용자는 밴드 등록 탭부터 본다.
+        /// 기본 화면 표시 (결제된 사용자만 온다: MainWindowViewModel.VisibleIDX): 밴드 등록 탭부터 본다.
         /// </summary>
         public void Initialize()
         {
-            if (Module_Main.IsPay && CurrentPageViewModel == null)
+            if (CurrentPageViewModel == null)
                 ChangeTab("bandPost");
         }
 
