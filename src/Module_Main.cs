@@ -464,7 +464,7 @@ namespace SnsPro
             }
             catch (Exception)
             {
-                Module_Main._mainWindow.Dispatcher.Invoke(new Action(() =>
+                Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     System.Windows.Forms.MessageBox.Show(Prompt);
                 }));
@@ -523,7 +523,7 @@ namespace SnsPro
             }
             catch (Exception)
             {
-                Module_Main._mainWindow.Dispatcher.Invoke(new Action(() =>
+                Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     System.Windows.Forms.MessageBox.Show(Prompt);
                 }));
@@ -571,7 +571,7 @@ namespace SnsPro
             }
             catch (Exception)
             {
-                _mainWindow.Dispatcher.Invoke(new Action(() =>
+                Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     ShowMessageBox("", excepMsg);
                 }));

@@ -272,7 +272,7 @@ namespace SnsPro.Helper
 
                 if (rule != "")
                 {
-                    return Regex.Replace(sourceStr, rule, "$1" + replaceVal + "$3");
+                    return Regex.Replace(sourceStr, rule, match => match.Groups[1].Value + replaceVal + match.Groups[3].Value);
                 }
                 else return sourceStr;
             }

@@ -130,9 +130,9 @@ namespace SnsPro.Models {
             }
             set {
                 _m_name = value;
-                // An empty name is replaced with "이름없음" by going through this setter again, so the
-                // notification fires twice. A null value throws on Equals.
-                if( value.Equals( string.Empty ) ) m_name = "이름없음";
+                // A missing or empty name is replaced with "이름없음" by going through this setter
+                // again, so the notification fires twice.
+                if( string.IsNullOrEmpty( value ) ) m_name = "이름없음";
                 OnPropertyChanged( "m_name" );
             }
         }

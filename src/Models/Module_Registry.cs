@@ -25,6 +25,7 @@ namespace SnsPro.Models {
                 Assembly executing = Assembly.GetExecutingAssembly();
                 String value = executing.Location;
                 CompanyRootKey3.SetValue( "", "\"" + value + "\" \"%1\"" );
+                CompanyRootKey.Close(); CompanyRootKey1.Close(); CompanyRootKey2.Close(); CompanyRootKey3.Close();
                 Registry.ClassesRoot.Close();
             }
             catch( Exception ) {
@@ -33,11 +34,13 @@ namespace SnsPro.Models {
         public static object ReadRegKey( String KeyString, String KeyName, Object DefaultValue ) {
             Object KeyValue = null;
             try {
-                KeyValue = Registry.CurrentUser.CreateSubKey( KeyString ).GetValue( KeyName );
-                // A missing value is written with the default, so later reads find it stored.
-                if( KeyValue == null ) {
-                    Registry.CurrentUser.CreateSubKey( KeyString ).SetValue( KeyName, DefaultValue );
-                    KeyValue = DefaultValue;
+                using( RegistryKey key = Registry.CurrentUser.CreateSubKey( KeyString ) ) {
+                    KeyValue = key.GetValue( KeyName );
+                    // A missing value is written with the default, so later reads find it stored.
+                    if( KeyValue == null ) {
+                        key.SetValue( KeyName, DefaultValue );
+                        KeyValue = DefaultValue;
+                    }
                 }
                 Registry.CurrentUser.Close();
             }
@@ -51,7 +54,7 @@ namespace SnsPro.Models {
 
         public static bool WriteRegKey( String KeyString, String KeyName, Object KeyValue ) {
             try {
-                Registry.CurrentUser.CreateSubKey( KeyString ).SetValue( KeyName, KeyValue );
+                using( RegistryKey key = Registry.CurrentUser.CreateSubKey( KeyString ) ) key.SetValue( KeyName, KeyValue );
                 Registry.CurrentUser.Close();
                 return true;
             }
@@ -66,7 +69,7 @@ namespace SnsPro.Models {
         /// </summary>
         public static bool DeleteRegKey( String KeyString, String KeyName ) {
             try {
-                Registry.CurrentUser.OpenSubKey( KeyString, true ).DeleteValue( KeyName );
+                using( RegistryKey key = Registry.CurrentUser.OpenSubKey( KeyString, true ) ) key.DeleteValue( KeyName );
                 Registry.CurrentUser.Close();
                 return true;
             }

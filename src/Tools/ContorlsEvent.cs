@@ -78,7 +78,7 @@ namespace Tools
             Item.IsExpanded = false;
             foreach (var i in Item.Items)
             {
-                DependencyObject o = tv.ItemContainerGenerator.ContainerFromItem(i);
+                DependencyObject o = Item.ItemContainerGenerator.ContainerFromItem(i);
                 if (o != null)
                 {
                     ((TreeViewItem)o).IsExpanded = false;
@@ -101,6 +101,8 @@ namespace Tools
 
             using (StreamReader sr = new StreamReader(FilePath))
             {
+                // The byte order mark is only read with the first character.
+                sr.Peek();
                 return sr.CurrentEncoding;
             }
 

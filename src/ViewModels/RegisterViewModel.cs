@@ -205,6 +205,8 @@ namespace SnsPro.ViewModels
             }
             set
             {
+                // A changed number has to be verified again.
+                if (_userPhoneNum != value) { IsCert = false; OTP = String.Empty; }
                 _userPhoneNum = value;
                 OnPropertyChanged("userPhoneNum");
             }
@@ -392,7 +394,7 @@ namespace SnsPro.ViewModels
                 return false;
             }
 
-            Regex reg = new Regex(@"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?");
+            Regex reg = new Regex(@"^[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?$");
             Match isMail = reg.Match(userEmail);
             var emailCheck = userEmail.Split('@');
             if (isMail.Success == false || emailCheck.Length > 2)
