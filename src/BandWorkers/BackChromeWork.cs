@@ -226,10 +226,6 @@ namespace SnsPro.BandWorkers
 
                 string bandListResponse = WebController.Post(ref headers, body, backWorkAccount.cookies, null, false);
 
-                // The reply is HTML-decoded before JSON parsing, so entity-escaped text in group
-                // names arrives as plain characters.
-                bandListResponse = HttpUtility.HtmlDecode(bandListResponse);
-
                 var bandListJobj = JObject.Parse(bandListResponse);
 
                 var bandListData = bandListJobj["result_data"]["items"] as JArray;
@@ -243,7 +239,9 @@ namespace SnsPro.BandWorkers
                 {
                     var band = new SnsPro.Models.Band();
                     band.no = bandListJdata["band"]["band_no"].ToString();
-                    band.name = bandListJdata["band"]["name"].ToString();
+                    // Group names are HTML-decoded after JSON parsing, so an escaped quote in a
+                    // name cannot break the JSON.
+                    band.name = HttpUtility.HtmlDecode(bandListJdata["band"]["name"].ToString());
                     band.memberCnt = bandListJdata["band"]["member_count"].ToString();
                     bandList.Add(band);
                 }
@@ -1258,7 +1256,7 @@ namespace SnsPro.BandWorkers
                                 // failure.
                                 if (gchrome.TryCheckAccount[chromeAddress] < 1)
                                 {
-                                    retryCount = 0;
+                                    retryCount = retryCount + 1;
                                     linkedUrl = "move Error";
                                     gchrome.webWindow.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -1467,6 +1465,8 @@ namespace SnsPro.BandWorkers
                                     // 38 down. Example: a button at (500, 100) gives (480, 138)
                                     // for the first item and (460, 176) for the second.
                                     int[] pos_arr = gchrome.GetPosWebElement(string.Format(gchrome.GetPosBySelector, "#content > div > section > div > div > div._moreOptionListRegion > div > div > button"), -1);
+                                    // Checked before the offsets below move the point.
+                                    bool isPosNotFound = pos_arr[0] == -888 && pos_arr[1] == -888;
 
                                     bool diffrentBandOK = false;
                                     // The loop does not stop at a match, so every item whose text
@@ -1480,7 +1480,7 @@ namespace SnsPro.BandWorkers
                                         if (Doc_Data.DocumentNode.SelectNodes("//li")[i].InnerText.Trim().Contains("다른 밴드에 올리기"))
                                         {
                                             diffrentBandOK = true;
-                                            if (pos_arr[0] == -888 && pos_arr[1] == -888)
+                                            if (isPosNotFound)
                                             {
                                                 this.isCheckedEnd = true;
                                                 errorMsg = "해당 게시글을 [ " + mainBackWorkAccount.workAccountId + " ]계정에 글쓰기 불가능합니다.";
@@ -1565,7 +1565,7 @@ namespace SnsPro.BandWorkers
                                     if (await gchrome.TaskDelay(5000)) return;
 
                                     linkedUrl = "1";
-                                    retryCount = retryCount + 1;
+                                    retryCount = 0;
 
                                     //작업완료 처리
                                     gchrome.webWindow.Dispatcher.Invoke(new Action(() =>
@@ -1713,7 +1713,7 @@ namespace SnsPro.BandWorkers
                                     bool IsClickContent = false;
                                     foreach (var PostContent in MainPostContents) 
                                     {
-                                            if (!gchrome.ClickWebElement(PostContent))
+                                            if (gchrome.ClickWebElement(PostContent))
                                             {
                                                 IsClickContent = true;
                                                 break;

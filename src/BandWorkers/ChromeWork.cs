@@ -132,9 +132,6 @@ namespace SnsPro.BandWorkers
                     postData = "additional_fields%5B%5D=band_creation_set_day&ad_payload=%7B%22ad_token%22%3A%22" + workAccount.bandListTokenHeader["ad_payload"] + "%22%2C%22os_type%22%3A%22pcweb%22%2C%22language%22%3A%22ko%22%2C%22agent_version%22%3A%227.4.0%22%2C%22country%22%3A%22KR%22%2C%22placement%22%3A%22main%22%2C%22cover_ad_count%22%3A2%7D";
 
                 var bandListPostResult = Helper.WebController.Post(ref header, postData, workAccount.cookies);
-                // The body is HTML-decoded before JSON parsing, so entity-escaped text in names
-                // arrives decoded.
-                bandListPostResult = System.Web.HttpUtility.HtmlDecode(bandListPostResult);
 
                 Newtonsoft.Json.Linq.JObject parsepage = Newtonsoft.Json.Linq.JObject.Parse(bandListPostResult);
                 // If result_data or items is missing, the loop below throws and the method returns
@@ -147,7 +144,9 @@ namespace SnsPro.BandWorkers
                     // Every item must have band.band_no, band.name and band.member_count, or the
                     // whole list fails with null.
                     popularBand.no = jsonObject["band"]["band_no"].ToString();
-                    popularBand.name = jsonObject["band"]["name"].ToString();
+                    // Names are HTML-decoded after JSON parsing, so an escaped quote in a name
+                    // cannot break the JSON.
+                    popularBand.name = System.Web.HttpUtility.HtmlDecode(jsonObject["band"]["name"].ToString());
                     popularBand.memberCnt = jsonObject["band"]["member_count"].ToString();
 
                     workAccountBandList.Add(popularBand);
@@ -1119,11 +1118,11 @@ namespace SnsPro.BandWorkers
                                 {
                                     // Landing anywhere other than the board address, on the first
                                     // visit to that address, ends the post with "move Error".
-                                    // Unlike click failures, this resets retryCount to 0.
+                                    // Like click failures, this raises retryCount.
                                     if (!gchrome.TryCheckAccount.ContainsKey(chromeAddress)) return;
                                     if (gchrome.TryCheckAccount[chromeAddress] < 1)
                                     {
-                                        this.retryCount = 0;
+                                        this.retryCount++;
                                         this.linkedUrl = "move Error";
                                         gchrome.webWindow.Dispatcher.Invoke(() =>
                                         {

@@ -145,7 +145,7 @@ namespace SnsPro.CefController
 
                 var _matchCenterX = System.Text.RegularExpressions.Regex.Match(_json, "(?ix)x\\\":([^,]*?),");
                 string _centerX = (_matchCenterX.Groups[1]).ToTString(true).Trim();
-                string _centerY = (System.Text.RegularExpressions.Regex.Match(_json, "(?ix)Y\\\":([^}]*?)}").Groups[1]).ToTString(true).Trim();
+                string _centerY = (System.Text.RegularExpressions.Regex.Match(_json, "(?ix)Y\\\":([^,}]*?)[,}]").Groups[1]).ToTString(true).Trim();
                 // Each value needs at least one digit. Otherwise the sentinel stays in place.
                 if (Regex.IsMatch(_centerX, @"(?ix)[0-9]+") && Regex.IsMatch(_centerY, @"(?ix)[0-9]+"))
                 {
@@ -465,6 +465,8 @@ namespace SnsPro.CefController
                 container.Name = strControl + "Canvas";
                 container.Width = Canvas_WebBrowser.ActualWidth;
                 container.Height = Canvas_WebBrowser.ActualHeight;
+                // The browser already placed on this canvas stays where it is.
+                if (containerOld == container) return;
                 // The previous browser is removed, unregistered and disposed before the new one is
                 // registered. RegisterName throws if the name is already registered in the same
                 // namescope.
@@ -735,6 +737,8 @@ namespace SnsPro.CefController
         /// <returns>return true if the application will use a custom dialog, if you return false the default dialog will be displayed.</returns>
         public bool OnBeforeUnloadDialog(IWebBrowser browserControl, IBrowser browser, string message, bool isReload, IJsDialogCallback callback)
         {
+            // Answered at once, so the page is left without a dialog.
+            callback.Continue(true);
             return true;
         }
 

@@ -13,7 +13,9 @@ namespace SnsPro.Helper
 
         public bool OnBeforeUnloadDialog (IWebBrowser browserControl, IBrowser browser, string message, bool isReload, IJsDialogCallback callback)
         {
-            // Returning true takes over the before-unload dialog, so none is shown.
+            // Returning true takes over the before-unload dialog, so none is shown; it is answered
+            // at once, so the page is left.
+            callback.Continue(true);
             return true;
         }
 

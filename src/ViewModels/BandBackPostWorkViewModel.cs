@@ -762,8 +762,8 @@ namespace SnsPro.ViewModels
 
                                 fileChk = chk.Substring(chk.Replace("{", "").Replace("}", "").Trim().IndexOf('/'));
                                 if (fileChk.Contains("."))
-                                    fileChk = fileChk.Substring(fileChk.LastIndexOf('.'));
-                                // The extension is cut at the query string. Example: ".jpg?type=w"
+                                    fileChk = fileChk.Substring(fileChk.LastIndexOf('.') + 1);
+                                // The extension is cut at the query string. Example: "jpg?type=w"
                                 // becomes "jpg".
                                 if (fileChk.Contains("?"))
                                     fileChk = fileChk.Split('?')[0].Replace(".", "").Trim();
@@ -834,7 +834,8 @@ namespace SnsPro.ViewModels
                     string loginType = textLine.Split(',')[0];
                     string id = textLine.Split(',')[1];
                     string pw = textLine.Split(',')[2];
-                    string dl = textLine.Split(',')[3];
+                    // A delay that is not a number takes the current setting, as the text import does.
+                    string dl = int.TryParse(textLine.Split(',')[3], out _) ? textLine.Split(',')[3] : workDelay;
 
                     // Ids already in the list are skipped, so loading the same file twice adds
                     // nothing new.
@@ -855,7 +856,9 @@ namespace SnsPro.ViewModels
                     }
 
                     BandWorkAccount workAccount = new BandWorkAccount();
-                    workAccount.tick = DateTime.Now.Ticks.ToString();
+                    // The list grows by one per line, so lines read within one clock tick still
+                    // get different keys.
+                    workAccount.tick = (DateTime.Now.Ticks + backWorkList.Count).ToString();
                     workAccount.idx = (backWorkList.Count + 1).ToString();
                     workAccount.workAccountId = id;
                     workAccount.workAccountPwd = pw;
@@ -936,21 +939,21 @@ namespace SnsPro.ViewModels
                         if (textLine.Split(',').Length < 3)
                             continue;
 
-                        // Unlike the CSV import, these lines carry no delay column. The login type
-                        // is read from the first column, and the delay comes from the current
-                        // workDelay.
-                        loginType = textLine.Split(',')[0];
-                        id = textLine.Split(',')[1];
-                        pw = textLine.Split(',')[2];
+                        // Unlike the CSV import, these lines carry no delay column. They hold id,
+                        // password and login type, as the dialog above tells, and the delay comes
+                        // from the current workDelay.
+                        id = textLine.Split(',')[0];
+                        pw = textLine.Split(',')[1];
+                        loginType = textLine.Split(',')[2];
                     }
                     else if (textLine.Contains("\t"))
                     {
                         if (textLine.strSplit("\t").Length < 3)
                             continue;
 
-                        loginType = textLine.strSplit("\t")[0];
-                        id = textLine.strSplit("\t")[1];
-                        pw = textLine.strSplit("\t")[2];
+                        id = textLine.strSplit("\t")[0];
+                        pw = textLine.strSplit("\t")[1];
+                        loginType = textLine.strSplit("\t")[2];
                     }
                     else
                         continue;
@@ -973,7 +976,9 @@ namespace SnsPro.ViewModels
                     }
 
                     BandWorkAccount workAccount = new BandWorkAccount();
-                    workAccount.tick = DateTime.Now.Ticks.ToString();
+                    // The list grows by one per line, so lines read within one clock tick still
+                    // get different keys.
+                    workAccount.tick = (DateTime.Now.Ticks + backWorkList.Count).ToString();
                     workAccount.idx = (backWorkList.Count + 1).ToString();
                     workAccount.workAccountId = id;
                     workAccount.workAccountPwd = pw;
@@ -1203,7 +1208,7 @@ namespace SnsPro.ViewModels
 
                 // selectBand has the form "N : name", built by GetAccountBand with N counted from
                 // 1. Example: "3 : name" selects workAccountBandList[2].
-                Band workBand = backWorkAccount.workAccountBandList[int.Parse(selectBand.strSplit(" : ")[0]) - 1];
+                Band workBand = backWorkAccount?.workAccountBandList[int.Parse(selectBand.strSplit(" : ")[0]) - 1];
 
                 if (backWorkAccount == null)
                 {
@@ -1861,6 +1866,7 @@ namespace SnsPro.ViewModels
                             {
                                 Module_Main.ShowMessageBox("", "[ " + workAccount.workAccountId + " ]계정을 검증해주세요.");
                             }));
+                            WorkProgressControl("");
                             return;
                         }
 
@@ -1870,6 +1876,7 @@ namespace SnsPro.ViewModels
                             {
                                 Module_Main.ShowMessageBox("", "[ " + workAccount.workAccountId + " ]계정의 작업 가능한 밴드가 없습니다.");
                             }));
+                            WorkProgressControl("");
                             return;
                         }
 
@@ -2054,9 +2061,11 @@ namespace SnsPro.ViewModels
         }
 
         // 로그계더 리치텍스트 넣기
+        // workResultText is a new string after each entry, so the lock takes a fixed object.
+        private readonly object workResultLock = new object();
         public void AddLog(string Text)
         {
-            lock (workResultText)
+            lock (workResultLock)
             {
                 // Each entry is "[ yyyy.MM.dd HH:mm:ss ] text" followed by CRLF, with a 24-hour
                 // clock. WorkResultSave writes this text as it stands.

@@ -895,9 +895,11 @@ namespace SnsPro.ViewModels
         }
 
         // 로그 추가
+        // workResultText is a new string after each entry, so the lock takes a fixed object.
+        private readonly object workResultLock = new object();
         public void AddLog(string Text)
         {
-            lock (workResultText)
+            lock (workResultLock)
             {
                 workResultText += "[ " + DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss") + " ] " + Text + "\r\n";
             }

@@ -161,6 +161,7 @@ namespace CefSharp
 
     public interface IJsDialogCallback : IDisposable
     {
+        void Continue(bool success, string userInput = "");
     }
 
     public interface IJsDialogHandler

@@ -116,5 +116,24 @@ namespace SnsPro.Tests
                 Assert.Null(worker.SetBandList());
             }
         }
+
+        class DialogAnswer : CefSharp.IJsDialogCallback
+        {
+            public bool? Success;
+            public void Continue(bool success, string userInput = "") { Success = success; }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void The_browser_dialog_handlers_answer_a_before_unload_dialog_they_take_over()
+        {
+            foreach (CefSharp.IJsDialogHandler handler in new CefSharp.IJsDialogHandler[] { new SnsPro.CefController.GJsDialogHandler(), new SnsPro.Helper.JsDialogHandler() })
+            {
+                var answer = new DialogAnswer();
+
+                Assert.True(handler.OnBeforeUnloadDialog(null, null, "leave?", false, answer));
+                Assert.True(answer.Success);
+            }
+        }
     }
 }
