@@ -737,7 +737,7 @@ namespace SnsPro.ViewModels
                 if (!Module_Main.IsYesNo)
                     return;
                 Module_Main.kakaoBackWorkThread.Abort();
-                kakaoChromeWorker.driver.Quit();
+                kakaoChromeWorker.driver?.Quit();
                 kakaoChromeWorker.driver = null;
                 kakaoChromeWorker.mainKakaoWorkAccount.displayWorkAccountState = "작업 실패";
                 DispatcherService.Invoke((System.Action)(() =>
@@ -836,12 +836,16 @@ namespace SnsPro.ViewModels
                     if (!workAccount.isCert)
                     {
                         UsingDispatcherMessage("[ " + workAccount.workAccountId + " ]계정을 검증해주세요.");
+                        isPostWork = false;
+                        WorkProgressControl("");
                         return;
                     }
 
                     if (workAccount.workAccountChanelList.Count == 0)
                     {
                         UsingDispatcherMessage("[ " + workAccount.workAccountId + " ]계정을 작업가능한 채널이 없습니다.");
+                        isPostWork = false;
+                        WorkProgressControl("");
                         return;
                     }
                     var workPostList = postList.ToList().Clone<List<Post>>();
@@ -980,7 +984,7 @@ namespace SnsPro.ViewModels
                     index++;
                 }
             }
-            kakaoChromeWorker.driver.Quit();
+            kakaoChromeWorker.driver?.Quit();
             kakaoChromeWorker.driver = null;
         }
 
@@ -1059,7 +1063,8 @@ namespace SnsPro.ViewModels
 
                     var workAccountId = line.Split(',')[0];
                     var workAccountPwd = line.Split(',')[1];
-                    var workDelay = line.Split(',')[2];
+                    // A delay that is not a number takes the current setting, as the text import does.
+                    var workDelay = int.TryParse(line.Split(',')[2], out _) ? line.Split(',')[2] : this.workDelay;
 
                     if (backWorkList.Count > 0)
                     {
@@ -1078,7 +1083,9 @@ namespace SnsPro.ViewModels
                         }
                     }
                     var workAccount = new KakaoWorkAccount();
-                    workAccount.tick = DateTime.Now.Ticks.ToString();
+                    // The list grows by one per line, so lines read within one clock tick still
+                    // get different keys.
+                    workAccount.tick = (DateTime.Now.Ticks + backWorkList.Count).ToString();
                     workAccount.idx = (backWorkList.Count + 1).ToString();
                     workAccount.workAccountId = workAccountId;
                     workAccount.workAccountPwd = workAccountPwd;
@@ -1536,7 +1543,7 @@ namespace SnsPro.ViewModels
             else if (buffer[0] == 0xef && buffer[1] == 0xbb && buffer[2] == 0xbf) return Encoding.UTF8;
             else if (buffer[0] == 0xff && buffer[1] == 0xfe) return Encoding.Unicode; //UCS-2LE, UCS-4LE, UTF-16LE
             else if (buffer[0] == 0xfe && buffer[1] == 0xff) return Encoding.BigEndianUnicode; //UCS-16BE
-            else if (buffer[0] == 0 && buffer[1] == 0 && buffer[2] == 0xfe && buffer[3] == 0xff) return Encoding.UTF32;
+            else if (buffer[0] == 0 && buffer[1] == 0 && buffer[2] == 0xfe && buffer[3] == 0xff) return new UTF32Encoding(true, true); //UTF-32BE
             else return Encoding.Default;
         }
         #endregion
@@ -1668,8 +1675,11 @@ namespace SnsPro.ViewModels
                         File.WriteAllText(postDir + "\\" + index + ".txt", post.postContent);
                         for (int i = 0; i < post.postImageList.Count; i++)
                         {
+                            // Images of posts read from a folder have no web address; their files are copied.
+                            var localPath = post.postImageList[i].fileFullPath;
                             post.postImageList[i].fileFullPath = postDir + "\\" + (i + 1) + ".jpg";
-                            Helper.WebController.DownloadRemoteImageFile(post.postImageList[i].webUrl, post.postImageList[i].fileFullPath);
+                            if (post.postImageList[i].webUrl.Equals(string.Empty)) File.Copy(localPath, post.postImageList[i].fileFullPath, true);
+                            else Helper.WebController.DownloadRemoteImageFile(post.postImageList[i].webUrl, post.postImageList[i].fileFullPath);
                         }
                     }
                     AddLog("카스 게시글 저장 완료되었습니다.");
@@ -1891,7 +1901,9 @@ namespace SnsPro.ViewModels
                         }
                     }
                     var workAccount = new KakaoWorkAccount();
-                    workAccount.tick = DateTime.Now.Ticks.ToString();
+                    // The list grows by one per line, so lines read within one clock tick still
+                    // get different keys.
+                    workAccount.tick = (DateTime.Now.Ticks + backWorkList.Count).ToString();
                     workAccount.idx = (backWorkList.Count + 1).ToString();
                     workAccount.workAccountId = workAccountId;
                     workAccount.workAccountPwd = workAccountPwd;
@@ -1935,6 +1947,8 @@ namespace SnsPro.ViewModels
             if (Module_Main.kakaoBackWorkThread != null && Module_Main.kakaoBackWorkThread.IsAlive)
             {
                 Module_Main.kakaoBackWorkThread.Abort();
+                kakaoChromeWorker.driver?.Quit();
+                kakaoChromeWorker.driver = null;
             }
             accountId = string.Empty;
             accountPwd = string.Empty;
@@ -2010,9 +2024,11 @@ namespace SnsPro.ViewModels
             }
         }
 
+        // workResultText is a new string after each entry, so the lock takes a fixed object.
+        private readonly object workResultLock = new object();
         public void AddLog(string Text)
         {
-            lock (workResultText)
+            lock (workResultLock)
             {
                 workResultText += "[ " + DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss") + " ] " + Text + "\r\n";
             }
