@@ -367,7 +367,7 @@ namespace SnsPro.Helper
 
         public static string SetHttps(this string strSet)
         {
-            if (!Regex.IsMatch(strSet, "^https://"))
+            if (!Regex.IsMatch(strSet, "(?i)^https?://"))
             {
                 return "https://" + strSet;
             }
