@@ -11,7 +11,7 @@ namespace SnsPro.Helper
     /// Extension helpers used across the tool. The converters swallow every exception and return an
     /// empty or zero default instead.
     /// </summary>
-    public static class ThisExtension1
+    public static class ThisExtension
     {
         public static string ToTString(this object toObj, bool isTrim = true)
         {
@@ -396,7 +396,7 @@ namespace SnsPro.Helper
 
         public static bool CheckEmpty<T>(this IList<T> list)
         {
-            return list == null || list.Count == 0 ? true : false;
+            return list == null || list.Count == 0;
         }
         /// <summary>
         /// The name is fileName, or the time to the second, followed by index. Index keeps names
