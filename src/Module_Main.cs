@@ -449,7 +449,7 @@ namespace SnsPro
                 if (string.IsNullOrEmpty(messageBox.Label_Title.Content.ToString()))
                     messageBox.Label_Title.Content = "SNS등록기PRO";
 
-                string[] Rows = (Prompt.Split("\n"[0]));
+                string[] Rows = Prompt.Split('\n');
                 if (Rows.Length == 1)
                 {
                     messageBox.Description_Label1.Text = Rows[0];
@@ -508,7 +508,7 @@ namespace SnsPro
                 if (string.IsNullOrEmpty(messageBox.Label_Title.Content.ToString()))
                     messageBox.Label_Title.Content = "SNS등록기PRO";
 
-                string[] Rows = (Prompt.Split("\n"[0]));
+                string[] Rows = Prompt.Split('\n');
                 if (Rows.Length == 1)
                 {
                     messageBox.Description_Label1.Text = Rows[0];

@@ -8,7 +8,7 @@ public static class SystemExtension
 {
     public static T Clone<T>(this T source)
     {
-        string json = JsonConvert.SerializeObject((object)source);
+        string json = JsonConvert.SerializeObject(source);
         return JsonConvert.DeserializeObject<T>(json);
     }
 }

@@ -132,7 +132,7 @@ namespace SnsPro.Helper
 
                 JObject JOBJ_RET = JObject.Parse(json);
 
-                return JOBJ_RET as JObject;
+                return JOBJ_RET;
             }
             catch (ThreadAbortException)
             {

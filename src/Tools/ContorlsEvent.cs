@@ -56,11 +56,11 @@ namespace Tools
         public static byte[] ConvertBitmapSourceToByteArray(BitmapSource image)
         {
             byte[] data;
-            BitmapEncoder JpegBitmapEncoder = new JpegBitmapEncoder();
-            JpegBitmapEncoder.Frames.Add(BitmapFrame.Create(image));
+            BitmapEncoder encoder = new JpegBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(image));
             using (MemoryStream ms = new MemoryStream())
             {
-                JpegBitmapEncoder.Save(ms);
+                encoder.Save(ms);
                 data = ms.ToArray();
             }
             return data;
@@ -78,13 +78,13 @@ namespace Tools
             Item.IsExpanded = false;
             foreach (var i in Item.Items)
             {
-                DependencyObject o = Item.ItemContainerGenerator.ContainerFromItem(i);
+                TreeViewItem o = (TreeViewItem)Item.ItemContainerGenerator.ContainerFromItem(i);
                 if (o != null)
                 {
-                    ((TreeViewItem)o).IsExpanded = false;
-                    if (((TreeViewItem)o).HasItems)
+                    o.IsExpanded = false;
+                    if (o.HasItems)
                     {
-                        CollapseTreeviewItems(tv, (TreeViewItem)o);
+                        CollapseTreeviewItems(tv, o);
                     }
                 }
             }
