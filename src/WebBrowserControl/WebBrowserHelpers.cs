@@ -103,28 +103,24 @@ namespace SnsPro.WebBrowserControl
 
     public static class WebBrowserHelper3
     {
-        /// <summary>
-        /// The field is named BodyProperty but registered as "InnerHtml"; XAML finds it through the
-        /// GetInnerHtml and SetInnerHtml names, so those must keep matching.
-        /// </summary>
         public static string GetInnerHtml(DependencyObject dependencyObject)
         {
-            return (string)dependencyObject.GetValue(BodyProperty);
+            return (string)dependencyObject.GetValue(InnerHtmlProperty);
         }
 
         public static void SetInnerHtml(DependencyObject dependencyObject, string body)
         {
-            dependencyObject.SetValue(BodyProperty, body);
+            dependencyObject.SetValue(InnerHtmlProperty, body);
         }
-        // Using a DependencyProperty as the backing store for Body.  This enables animation, styling, binding, etc...
-        public static readonly DependencyProperty BodyProperty =
-            DependencyProperty.RegisterAttached("InnerHtml", typeof(string), typeof(WebBrowserHelper3), new PropertyMetadata(OnIInnerHtmlChanged));
+        // Using a DependencyProperty as the backing store for InnerHtml.  This enables animation, styling, binding, etc...
+        public static readonly DependencyProperty InnerHtmlProperty =
+            DependencyProperty.RegisterAttached("InnerHtml", typeof(string), typeof(WebBrowserHelper3), new PropertyMetadata(OnInnerHtmlChanged));
 
 
         /// <summary>
         /// The loaded page must define paste; the direct cast throws on non-WebBrowser targets.
         /// </summary>
-        private static void OnIInnerHtmlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnInnerHtmlChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             WebBrowser wb = (WebBrowser)d;
             wb.InvokeScript("paste", new[] { e.NewValue });
