@@ -628,10 +628,10 @@ namespace SnsPro.ViewModels
                     }
                 }
 
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "바탕화면에 저장 완료되었습니다.");
-                }));
+                });
             }
             catch (Exception er)
             {
@@ -788,11 +788,11 @@ namespace SnsPro.ViewModels
                 }
                 catch (Exception e)
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         AddLog("밴드 게시글 저장 실패되었습니다.");
                         Module_Main.ShowMessageBox("", "게시글 저장을 실패하였습니다. => " + e.ToString());
-                    }));
+                    });
                 }
             });
             Module_Main.saveThread.IsBackground = true;
@@ -870,10 +870,10 @@ namespace SnsPro.ViewModels
                     // backpostwork json저장
                     BackWorkAccountJsonSave(workAccount);
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         backWorkList.Add(workAccount);
-                    }));
+                    });
                 }
                 AddLog("작업 데이터 불러오기 완료하였습니다.");
             });
@@ -990,20 +990,20 @@ namespace SnsPro.ViewModels
                     // backpostwork json저장
                     BackWorkAccountJsonSave(workAccount);
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         backWorkList.Add(workAccount);
-                    }));
+                    });
                 }
 
                 // This checks the whole list, not the lines just read. If the list already held
                 // accounts and the file matched nothing, no message appears.
                 if (backWorkList.Count == 0)
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         Module_Main.ShowMessageBox("", "파일의 형식을 재확인해주세요.");
-                    }));
+                    });
                 }
             });
             Module_Main.fileThread.ApartmentState = ApartmentState.STA;
@@ -1029,7 +1029,7 @@ namespace SnsPro.ViewModels
             if (!Module_Main.IsYesNo)
                 return;
 
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 foreach (var wDel in workDelList)
                 {
@@ -1063,7 +1063,7 @@ namespace SnsPro.ViewModels
                 {
                     backWorkList[i].idx = (i + 1).ToString();
                 }
-            }));
+            });
 
             // The JSON is saved once after all removals, not once per account.
             Helper.JsonController.SaveBandBackWorkJson();
@@ -1164,10 +1164,10 @@ namespace SnsPro.ViewModels
                 Module_Main.webBrowserView = new Win_WebBrowser(this, backChromeWorker, true);
                 if (!backChromeWorker.GotoPostLink(selectPost.postLinkPath))
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         Module_Main.ShowMessageBox("", "해당 게시글은 미리보기로 확인할 수 없습니다.");
-                    }));
+                    });
                     WorkStateStop("");
                 }
             });
@@ -1266,7 +1266,7 @@ namespace SnsPro.ViewModels
             if (!Module_Main.IsYesNo)
                 return;
 
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 // The list is rebuilt from the kept posts, and idx is renumbered from 1.
                 postList.Clear();
@@ -1279,7 +1279,7 @@ namespace SnsPro.ViewModels
                 {
                     postList[i].idx = (i + 1).ToString();
                 }
-            }));
+            });
         }
 
         // 로컬데이터 불러오기
@@ -1317,10 +1317,10 @@ namespace SnsPro.ViewModels
             }
             catch (Exception ex)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "PC로컬에 저장된 폴더내역을 불러올 수 없습니다.");
-                }));
+                });
             }
         }
 
@@ -1329,20 +1329,20 @@ namespace SnsPro.ViewModels
         {
             if (selectAccount.Equals(string.Empty))
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "선택된 계정이 없습니다.");
-                }));
+                });
             }
         }
         public void ImportAccountChecker()
         {
             if (importAccountList.Count == 0)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "검증된 계정이 없습니다.");
-                }));
+                });
             }
         }
 
@@ -1400,7 +1400,7 @@ namespace SnsPro.ViewModels
         // 프로그래스바 컨트롤
         public void WorkProgressControl(string status)
         {
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 // "ing" shows step 2 and "end" shows step 3. Any other value resets to step 1, the
                 // same state the constructor and LogOut set.
@@ -1425,7 +1425,7 @@ namespace SnsPro.ViewModels
                     workProgressBarBlock2 = "#61677e";
                     workProgressBarBlock3 = "#61677e";
                 }
-            }));
+            });
         }
 
         //backWorkAccount 로컬 Json 수정하기
@@ -1495,7 +1495,7 @@ namespace SnsPro.ViewModels
                     }
                     else
                     {
-                        DispatcherService.Invoke((Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
                             // Bands are appended to the existing workAccountBandList, which is not
                             // cleared here.
@@ -1519,7 +1519,7 @@ namespace SnsPro.ViewModels
                                     selectAccount = workAccount.workAccountId;
                                 }
                             }
-                        }));
+                        });
 
                         AddLog("[ " + workAccount.workAccountId + " ]계정의 밴드 목록 조회 성공");
                     }
@@ -1565,13 +1565,13 @@ namespace SnsPro.ViewModels
                     workAccount.workAccountBand = band;
                     int postIdx = 1;
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         // The waiting counter is set again to the full checked-post count for
                         // every checked band. The counters describe the current band, not the
                         // whole run.
                         postWaitStateNum = workPostCnt.ToString();
-                    }));
+                    });
 
                     foreach (Post workPost in workPostList)
                     {
@@ -1595,7 +1595,7 @@ namespace SnsPro.ViewModels
                             AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 " + postIdx + " / " + workPostCnt + " 작업 성공");
                             WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountBand.name + " ]밴드 " + postIdx + " / " + workPostCnt + " 작업 성공");
 
-                            DispatcherService.Invoke((Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 // Each finished post moves one unit from waiting to OK. On failure
                                 // the block further down moves it from waiting to failed instead,
@@ -1603,7 +1603,7 @@ namespace SnsPro.ViewModels
                                 // band.
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postOkStateNum = (int.Parse(postOkStateNum) + 1).ToString();
-                            }));
+                            });
 
                             AddLog("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
                             WorkLogModify("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
@@ -1620,14 +1620,14 @@ namespace SnsPro.ViewModels
                             {
                                 AddLog("작업 정지");
 
-                                DispatcherService.Invoke((Action)(() =>
+                                DispatcherService.Invoke(() =>
                                 {
                                     // On stop, every post still waiting counts as failed. Example:
                                     // with 5 posts, 2 done and the 3rd stopped, wait is 3, so
                                     // failed rises by 3 and wait drops to 0.
                                     postFailedStateNum = (int.Parse(postFailedStateNum) + int.Parse(postWaitStateNum)).ToString();
                                     postWaitStateNum = "0";
-                                }));
+                                });
 
                                 backChromeWorker.gchrome.container = null;
                                 WorkStateStop("");
@@ -1660,11 +1660,11 @@ namespace SnsPro.ViewModels
                                 Thread.Sleep(int.Parse(workAccount.workDelay) * 1000);
                             }
 
-                            DispatcherService.Invoke((Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postFailedStateNum = (int.Parse(postFailedStateNum) + 1).ToString();
-                            }));
+                            });
                         }
 
                         postIdx++;
@@ -1713,10 +1713,10 @@ namespace SnsPro.ViewModels
                 {
                     if (Directory.GetFiles(fbd.SelectedPath).Length < 1)
                     {
-                        DispatcherService.Invoke((Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
                             Module_Main.ShowMessageBox("", "선택한 폴더내에 파일이 없습니다.");
-                        }));
+                        });
                         return;
                     }
 
@@ -1744,10 +1744,10 @@ namespace SnsPro.ViewModels
                             parsePost.postLinkPath = parsePost.postContent.strSplit("{■LinkPath::")[1].Split('}')[0].Trim();
                         }
 
-                        DispatcherService.Invoke((Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
                             postList.Add(parsePost);
-                        }));
+                        });
                     }
                 }
             }
@@ -1773,10 +1773,10 @@ namespace SnsPro.ViewModels
 
             if (backWorkList.Count == 0)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "작업할 계정을 추가해주세요.");
-                }));
+                });
                 return;
             }
 
@@ -1784,10 +1784,10 @@ namespace SnsPro.ViewModels
 
             if (workAccountList.Count() == 0)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "작업할 계정을 선택하십시오.");
-                }));
+                });
                 return;
             }
 
@@ -1810,20 +1810,20 @@ namespace SnsPro.ViewModels
 
                 if (!bandChk)
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         Module_Main.ShowMessageBox("", "작업할 밴드를 선택해주세요.");
-                    }));
+                    });
                     return;
                 }
             }
 
             if (postList.Count == 0)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "백업할 게시글을 추가해주세요.");
-                }));
+                });
                 return;
             }
 
@@ -1831,10 +1831,10 @@ namespace SnsPro.ViewModels
 
             if (postCheckList.Count() == 0)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "작업할 게시글을 선택하십시오.");
-                }));
+                });
                 return;
             }
 
@@ -1862,20 +1862,20 @@ namespace SnsPro.ViewModels
                         // has no bands. Accounts before it have already posted.
                         if (!workAccount.isCert)
                         {
-                            DispatcherService.Invoke((Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 Module_Main.ShowMessageBox("", "[ " + workAccount.workAccountId + " ]계정을 검증해주세요.");
-                            }));
+                            });
                             WorkProgressControl("");
                             return;
                         }
 
                         if (workAccount.workAccountBandList.Count == 0)
                         {
-                            DispatcherService.Invoke((Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 Module_Main.ShowMessageBox("", "[ " + workAccount.workAccountId + " ]계정의 작업 가능한 밴드가 없습니다.");
-                            }));
+                            });
                             WorkProgressControl("");
                             return;
                         }
@@ -1956,11 +1956,11 @@ namespace SnsPro.ViewModels
 
         public void AnotherBandWork(Post workPost, BandWorkAccount workAccount, List<Band> workBandList, int postIdx, int postListCnt)
         {
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 // Waiting counts bands for this one post, not posts.
                 postWaitStateNum = workBandList.Count.ToString();
-            }));
+            });
 
             Module_Main.webBrowserView = new Win_WebBrowser(this, backChromeWorker, false);
             // 글쓰기
@@ -1978,14 +1978,14 @@ namespace SnsPro.ViewModels
             workAccount.displayWorkAccountState = postIdx.ToString() + " / " + postListCnt;
             if (backChromeWorker.PostAnotherBandWork(workAccount, workPost, workBandList) && backChromeWorker.linkedUrl == "1")
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     // All bands in workBandList are posted in one call, so success moves the whole
                     // waiting count to OK at once. Example: 3 bands gives wait 3, and success adds
                     // 3 to OK.
                     postOkStateNum = (int.Parse(postOkStateNum) + int.Parse(postWaitStateNum)).ToString();
                     postWaitStateNum = "0";
-                }));
+                });
 
                 AddLog(postIdx + " 번째 게시글 [ " + workAccount.workAccountId + " ]계정 [ " + workBandName + " ]밴드 작업성공");
                 WorkLogModify(postIdx + " 번째 게시글 [ " + workAccount.workAccountId + " ]계정 [ " + workBandName + " ]밴드 작업성공");
@@ -1999,11 +1999,11 @@ namespace SnsPro.ViewModels
                 {
                     AddLog("작업 정지");
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         postFailedStateNum = (int.Parse(postFailedStateNum) + int.Parse(postWaitStateNum)).ToString();
                         postWaitStateNum = "0";
-                    }));
+                    });
 
                     backChromeWorker.gchrome.container = null;
                     WorkStateStop("");
@@ -2011,11 +2011,11 @@ namespace SnsPro.ViewModels
                 }
                 else
                 {
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         postFailedStateNum = (int.Parse(postFailedStateNum) + int.Parse(postWaitStateNum)).ToString();
                         postWaitStateNum = "0";
-                    }));
+                    });
 
                     AddLog(postIdx + " 번째 게시글 [ " + workAccount.workAccountId + " ]계정 [ " + workBandName + " ]밴드 작업실패");
                     WorkLogModify(postIdx + " 번째 게시글 [ " + workAccount.workAccountId + " ]계정 [ " + workBandName + " ]밴드 작업실패");
@@ -2076,7 +2076,7 @@ namespace SnsPro.ViewModels
         // 작업상태창 수정
         public void WorkLogModify(string text = "")
         {
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 // An empty text resets the status line to the grey idle message. Other text keeps
                 // the current colour.
@@ -2089,7 +2089,7 @@ namespace SnsPro.ViewModels
                 {
                     workLogText = text;
                 }
-            }));
+            });
         }
 
         // 로그아웃

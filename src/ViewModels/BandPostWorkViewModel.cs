@@ -426,7 +426,7 @@ namespace SnsPro.ViewModels
                         }
                         else
                         {
-                            DispatcherService.Invoke((Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 foreach (Band band in bandList)
                                 {
@@ -435,7 +435,7 @@ namespace SnsPro.ViewModels
 
                                 workAccount.displayBand = "밴드를 선택해주세요.";
                                 workAccount.workAccountBandCount = workAccount.workAccountBandList.Count.ToString();
-                            }));
+                            });
 
                             AddLog("[ " + workAccount.workAccountId + " ]계정의 밴드 목록 조회 성공");
                         }
@@ -671,10 +671,10 @@ namespace SnsPro.ViewModels
             int workBandCnt = workList.Where(work => work.isChecked && work.isCert && GetDisplayContentPost(work) != null)
                                       .Sum(work => work.workAccountBandList.Count(band => band.isChecked));
 
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 postWaitStateNum = workBandCnt.ToString();
-            }));
+            });
             WorkProgressControl("ing");
 
             Module_Main.bandWorkThread = new Thread(() =>
@@ -743,32 +743,32 @@ namespace SnsPro.ViewModels
                 if (chromeWorker.PostWork(workAccount) && chromeWorker.linkedUrl == "1")
                 {
                     AddLog(workText + " 작업 성공");
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                         postOkStateNum = (int.Parse(postOkStateNum) + 1).ToString();
-                    }));
+                    });
                 }
                 else
                 {
                     if (Module_Main.IsWorkStop)
                     {
                         AddLog("작업 정지");
-                        DispatcherService.Invoke((Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
                             postFailedStateNum = (int.Parse(postFailedStateNum) + int.Parse(postWaitStateNum)).ToString();
                             postWaitStateNum = "0";
-                        }));
+                        });
                         workAccount.displayWorkAccountState = "작업실패";
                         return;
                     }
 
                     AddLog(workText + " 작업실패");
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                         postFailedStateNum = (int.Parse(postFailedStateNum) + 1).ToString();
-                    }));
+                    });
                 }
 
                 AddLog("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
@@ -825,10 +825,10 @@ namespace SnsPro.ViewModels
             }
             catch (Exception)
             {
-                DispatcherService.Invoke((Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "PC로컬에 저장된 작업내역을 불러올 수 없습니다.");
-                }));
+                });
             }
         }
 
@@ -857,7 +857,7 @@ namespace SnsPro.ViewModels
         // 프로그래스바 컨트롤
         public void WorkProgressControl(string status)
         {
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 if (status.Equals("ing"))
                 {
@@ -880,7 +880,7 @@ namespace SnsPro.ViewModels
                     workProgressBarBlock2 = "#61677e";
                     workProgressBarBlock3 = "#61677e";
                 }
-            }));
+            });
         }
 
         // 작업 상태 표시 초기화
@@ -908,7 +908,7 @@ namespace SnsPro.ViewModels
         // 작업상태창 수정
         public void WorkLogModify(string text = "")
         {
-            DispatcherService.Invoke((Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 if (text.Equals(string.Empty))
                 {
@@ -919,7 +919,7 @@ namespace SnsPro.ViewModels
                 {
                     workLogText = text;
                 }
-            }));
+            });
         }
 
         // 로그아웃

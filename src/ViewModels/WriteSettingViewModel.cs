@@ -298,16 +298,16 @@ namespace SnsPro.ViewModels
                     if (!Module_Main.IsYesNo) return;
 
                     // Only the first post with a matching tick is edited, and then the loop stops.
-                    foreach (var x in _postWorkViewModel.postList)
+                    foreach (var post in _postWorkViewModel.postList)
                     {
                         
-                        if (x.tick.Equals(isEditFileTick))
+                        if (post.tick.Equals(isEditFileTick))
                         {
-                            x.postTitle = postTitle;
-                            x.postImageFolderPath = postImagePath;
-                            x.postContent = postContent;
-                            x.postImageList = postImageList;
-                            x.postImageCnt = postImageCnt;
+                            post.postTitle = postTitle;
+                            post.postImageFolderPath = postImagePath;
+                            post.postContent = postContent;
+                            post.postImageList = postImageList;
+                            post.postImageCnt = postImageCnt;
 
                             
                             // Work entries are labelled "idx : title". A label is matched on its
@@ -315,21 +315,21 @@ namespace SnsPro.ViewModels
                             // "2 : New".
                             if (_postWorkViewModel.workList.Count > 0)
                             {
-                                foreach (var x1 in _postWorkViewModel.workList)
+                                foreach (var workAccount in _postWorkViewModel.workList)
                                 {
-                                    for (int i = 0; i < x1.displayContentList.Count; i++)
+                                    for (int i = 0; i < workAccount.displayContentList.Count; i++)
                                     {
-                                        string aa = x.idx;
-                                        string bb = x1.displayContentList[i].strSplit(" : ")[0];
+                                        string postIdx = post.idx;
+                                        string labelIdx = workAccount.displayContentList[i].strSplit(" : ")[0];
 
                                         
-                                        if (aa.Equals(bb))
+                                        if (postIdx.Equals(labelIdx))
                                         {
                                             // The view clears a chosen label that is replaced:
                                             // the account keeps its post under the new label.
-                                            bool isChosen = x1.displayContentList[i].Equals(x1.displayContent);
-                                            x1.displayContentList[i] = aa + " : " + postTitle;
-                                            if (isChosen) x1.displayContent = x1.displayContentList[i];
+                                            bool isChosen = workAccount.displayContentList[i].Equals(workAccount.displayContent);
+                                            workAccount.displayContentList[i] = postIdx + " : " + postTitle;
+                                            if (isChosen) workAccount.displayContent = workAccount.displayContentList[i];
                                         }
                                     }
                                 }
@@ -337,7 +337,7 @@ namespace SnsPro.ViewModels
 
                             // The post and labels are already changed when the JSON write runs. A
                             // failed write leaves them updated but unsaved.
-                            PostJsonEdit(x);
+                            PostJsonEdit(post);
                             break;
                         }
                     }
@@ -367,19 +367,19 @@ namespace SnsPro.ViewModels
                     // postList or the work labels.
                     PostJsonSave(post);
 
-                    DispatcherService.Invoke((Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
 
                         _postWorkViewModel.postList.Add(post);
 
                         if (_postWorkViewModel.workList.Count > 0)
                         {
-                            foreach (var x1 in _postWorkViewModel.workList)
+                            foreach (var workAccount in _postWorkViewModel.workList)
                             {
-                                x1.displayContentList.Add(post.idx + " : " + post.postTitle);
+                                workAccount.displayContentList.Add(post.idx + " : " + post.postTitle);
                             }
                         }
-                    }));
+                    });
                     
                 }
                 Module_Main.WindowClose(Module_Main._writeWindow);
