@@ -118,17 +118,17 @@ namespace SnsPro.CefController
             // failure only when both coordinates equal -888.
             int[] default_pos = new int[2] { -888, -888 };
             if (container == null || container.IsDisposed) { return default_pos; };
-            IFrame browser = null;
+            IFrame frame = null;
             if (frameId != -1)
             {
-                browser = container.GetBrowser().GetFrame(frameId);
+                frame = container.GetBrowser().GetFrame(frameId);
             }
             else
             {
-                browser = container.GetMainFrame();
+                frame = container.GetMainFrame();
             }
 
-            Task<JavascriptResponse> task1 = browser.EvaluateScriptAsync(scriptStr);
+            Task<JavascriptResponse> task1 = frame.EvaluateScriptAsync(scriptStr);
             // Blocks the calling thread until the script returns. Calling this from the UI thread
             // freezes the window for that time.
             task1.Wait();
@@ -140,19 +140,19 @@ namespace SnsPro.CefController
             {
                 object _data = task1.Result.Result;
                 // The rect is serialized back to JSON and the coordinates are read with regexes. x
-                // and y are the rect's top-left corner, not its centre.
+                // and y are the rect's top-left corner.
                 string _json = JsonConvert.SerializeObject(_data).ToTString(true);
 
-                var _matchCenterX = System.Text.RegularExpressions.Regex.Match(_json, "(?ix)x\\\":([^,]*?),");
-                string _centerX = (_matchCenterX.Groups[1]).ToTString(true).Trim();
-                string _centerY = (System.Text.RegularExpressions.Regex.Match(_json, "(?ix)Y\\\":([^,}]*?)[,}]").Groups[1]).ToTString(true).Trim();
+                var _matchX = System.Text.RegularExpressions.Regex.Match(_json, "(?ix)x\\\":([^,]*?),");
+                string _x = (_matchX.Groups[1]).ToTString(true).Trim();
+                string _y = (System.Text.RegularExpressions.Regex.Match(_json, "(?ix)Y\\\":([^,}]*?)[,}]").Groups[1]).ToTString(true).Trim();
                 // Each value needs at least one digit. Otherwise the sentinel stays in place.
-                if (Regex.IsMatch(_centerX, @"(?ix)[0-9]+") && Regex.IsMatch(_centerY, @"(?ix)[0-9]+"))
+                if (Regex.IsMatch(_x, @"(?ix)[0-9]+") && Regex.IsMatch(_y, @"(?ix)[0-9]+"))
                 {
                     // Math.Round uses banker's rounding by default: 10.6 becomes 11, 10.5 becomes
                     // 10 and 11.5 becomes 12.
-                    default_pos[0] = Math.Round(_centerX.ToDouble()).ToInt32();
-                    default_pos[1] = Math.Round(_centerY.ToDouble()).ToInt32();
+                    default_pos[0] = Math.Round(_x.ToDouble()).ToInt32();
+                    default_pos[1] = Math.Round(_y.ToDouble()).ToInt32();
                 }
             }
             return default_pos;
@@ -181,12 +181,12 @@ namespace SnsPro.CefController
         {
 
             if (container == null || container.IsDisposed) { return false; }
-            IFrame browser = null;
+            IFrame frame = null;
             // Stays at 0,0 for the main frame, or when no frame selector is given.
             int[] defaultFramePos = new int[2] { 0, 0 };
             if (frameId != -1)
             {
-                browser = container.GetBrowser().GetFrame(frameId);
+                frame = container.GetBrowser().GetFrame(frameId);
                 if (frameStr != "")
                 {
                     // The rect of an element inside a frame is relative to that frame's viewport.
@@ -198,12 +198,12 @@ namespace SnsPro.CefController
             }
             else
             {
-                browser = container.GetMainFrame();
+                frame = container.GetMainFrame();
             }
 
             // Scroll the element into view first, then wait 500 ms before measuring. A rect taken
             // before the scroll settles would point to the element's old position.
-            Task<JavascriptResponse> task2 = browser.EvaluateScriptAsync(string.Format(MovePosBySelector, queryStr));
+            Task<JavascriptResponse> task2 = frame.EvaluateScriptAsync(string.Format(MovePosBySelector, queryStr));
             task2.Wait();
 
             JavascriptResponse response2 = task2.Result;
@@ -253,17 +253,17 @@ namespace SnsPro.CefController
         public bool KeyPressWebElement(string queryStr, string inputStr, int[] arrPos = null, long frameId = -1, string frameStr = "")
         {
             if (container == null || container.IsDisposed) { return false; }
-            IFrame browser = null;
+            IFrame frame = null;
             if (frameId != -1)
             {
-                browser = container.GetBrowser().GetFrame(frameId);
+                frame = container.GetBrowser().GetFrame(frameId);
 
             }
             else
             {
-                browser = container.GetMainFrame();
+                frame = container.GetMainFrame();
             }
-            Task<JavascriptResponse> task2 = browser.EvaluateScriptAsync(string.Format(MovePosBySelector, queryStr));
+            Task<JavascriptResponse> task2 = frame.EvaluateScriptAsync(string.Format(MovePosBySelector, queryStr));
             task2.Wait();
 
             JavascriptResponse response2 = task2.Result;
@@ -280,21 +280,21 @@ namespace SnsPro.CefController
                     // stay typed. An empty string only clicks and returns true.
                     for (int i = 0; i < inputStr.Length; i++)
                     {
-                        string _testStr = inputStr.Substring(i, 1);
+                        string _keyStr = inputStr.Substring(i, 1);
 
-                        if (KeyDic.Keys.Contains(_testStr))
+                        if (KeyDic.Keys.Contains(_keyStr))
                         {
-                            if (KeyDic[_testStr].Length > 1)
+                            if (KeyDic[_keyStr].Length > 1)
                             {
 
                                 // No separate modifier key event is sent. The modifier travels
                                 // only as a flag on this key's events.
                                 KeyEvent keyDown = new KeyEvent()
                                 {
-                                    WindowsKeyCode = KeyDic[_testStr][1],
+                                    WindowsKeyCode = KeyDic[_keyStr][1],
                                     FocusOnEditableField = true,
                                     IsSystemKey = false,
-                                    Modifiers = (KeyDic[_testStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown,
+                                    Modifiers = (KeyDic[_keyStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown,
                                     Type = KeyEventType.KeyDown
                                 };
                                 container.GetBrowser().GetHost().SendKeyEvent(keyDown);
@@ -302,10 +302,10 @@ namespace SnsPro.CefController
                                 Thread.Sleep(100);
                                 keyDown = new KeyEvent()
                                 {
-                                    WindowsKeyCode = KeyDic[_testStr][1],
+                                    WindowsKeyCode = KeyDic[_keyStr][1],
                                     FocusOnEditableField = true,
                                     IsSystemKey = false,
-                                   Modifiers = (KeyDic[_testStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown, 
+                                   Modifiers = (KeyDic[_keyStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown, 
                                     Type = KeyEventType.KeyUp
                                 };
                                 container.GetBrowser().GetHost().SendKeyEvent(keyDown);
@@ -316,7 +316,7 @@ namespace SnsPro.CefController
 
                                 KeyEvent keyDown = new KeyEvent()
                                 {
-                                    WindowsKeyCode = KeyDic[_testStr][0],
+                                    WindowsKeyCode = KeyDic[_keyStr][0],
                                     FocusOnEditableField = true,
                                     IsSystemKey = false,
                                     Modifiers = CefEventFlags.None,
@@ -326,7 +326,7 @@ namespace SnsPro.CefController
                                 Thread.Sleep(100);
                                 keyDown = new KeyEvent()
                                 {
-                                    WindowsKeyCode = KeyDic[_testStr][0],
+                                    WindowsKeyCode = KeyDic[_keyStr][0],
                                     FocusOnEditableField = true,
                                     IsSystemKey = false,
                                     Modifiers = CefEventFlags.None,
@@ -338,7 +338,7 @@ namespace SnsPro.CefController
                         }
                         else
                         {
-                            Module_Main.ShowMessageBox("", $"지원하지 문자입니다. {_testStr}을 빼주세요.");
+                            Module_Main.ShowMessageBox("", $"지원하지 문자입니다. {_keyStr}을 빼주세요.");
                             return false;
                         }
 
@@ -361,20 +361,20 @@ namespace SnsPro.CefController
             // loop carries on with the next character.
             for (int i = 0; i < inputStr.Length; i++)
             {
-                string _testStr = inputStr.Substring(i, 1);
+                string _keyStr = inputStr.Substring(i, 1);
 
-                if (KeyDic.Keys.Contains(_testStr))
+                if (KeyDic.Keys.Contains(_keyStr))
                 {
-                    if (KeyDic[_testStr].Length > 1)
+                    if (KeyDic[_keyStr].Length > 1)
                     {
 
                         // A two-code entry sends only KeyDown here.
                         KeyEvent keyDown = new KeyEvent()
                         {
-                            WindowsKeyCode = KeyDic[_testStr][1],
+                            WindowsKeyCode = KeyDic[_keyStr][1],
                             FocusOnEditableField = true,
                             IsSystemKey = false,
-                            Modifiers = (KeyDic[_testStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown,
+                            Modifiers = (KeyDic[_keyStr][0] == 17) ? CefEventFlags.ControlDown : CefEventFlags.AltDown,
                             Type = KeyEventType.KeyDown
                         };
                         container.GetBrowser().GetHost().SendKeyEvent(keyDown);
@@ -385,7 +385,7 @@ namespace SnsPro.CefController
 
                         KeyEvent keyDown = new KeyEvent()
                         {
-                            WindowsKeyCode = KeyDic[_testStr][0],
+                            WindowsKeyCode = KeyDic[_keyStr][0],
                             FocusOnEditableField = true,
                             IsSystemKey = false,
                             Modifiers = CefEventFlags.None,
@@ -395,7 +395,7 @@ namespace SnsPro.CefController
                         Thread.Sleep(100);
                         keyDown = new KeyEvent()
                         {
-                            WindowsKeyCode = KeyDic[_testStr][0],
+                            WindowsKeyCode = KeyDic[_keyStr][0],
                             FocusOnEditableField = true,
                             IsSystemKey = false,
                             Modifiers = CefEventFlags.None,
@@ -407,7 +407,7 @@ namespace SnsPro.CefController
                 }
                 else
                 {
-                    Module_Main.ShowMessageBox("", $"지원하지 문자입니다. {_testStr}을 빼주세요.");
+                    Module_Main.ShowMessageBox("", $"지원하지 문자입니다. {_keyStr}을 빼주세요.");
                 }
 
             }
@@ -423,18 +423,18 @@ namespace SnsPro.CefController
             {
                 // A null container throws on IsDisposed, and the catch reports that as false.
                 if (container.IsDisposed || container == null) { return false; }
-                IFrame browser = null;
+                IFrame frame = null;
                 if (frameId != -1)
                 {
-                    browser = container.GetBrowser().GetFrame(frameId);
+                    frame = container.GetBrowser().GetFrame(frameId);
                 }
                 else
                 {
-                    browser = container.GetMainFrame();
+                    frame = container.GetMainFrame();
                 }
 
-                Debug.WriteLine("browser.Name::" + browser.Name);
-                Task<JavascriptResponse> task1 = browser.EvaluateScriptAsync(string.Format(ClickEleBySeletor, queryStr));
+                Debug.WriteLine("frame.Name::" + frame.Name);
+                Task<JavascriptResponse> task1 = frame.EvaluateScriptAsync(string.Format(ClickEleBySeletor, queryStr));
                 task1.Wait();
                 Thread.Sleep(100);
                 return true;
@@ -647,8 +647,8 @@ namespace SnsPro.CefController
                         GetBandListTokenHeader = new NameValueCollection();
                         // Reads only the first post-data element and decodes it with the system's
                         // ANSI code page (Encoding.Default).
-                        string postDataBytesArray = System.Text.Encoding.Default.GetString(request.PostData.Elements[0].Bytes);
-                        GetBandListTokenHeader.Add("ad_payload", postDataBytesArray);
+                        string adPayload = System.Text.Encoding.Default.GetString(request.PostData.Elements[0].Bytes);
+                        GetBandListTokenHeader.Add("ad_payload", adPayload);
                     }
                 }
                 if (request.Url.ToLower().Contains("https://api.band.us/v2.0.0/get_profile?") && request.Method.ToLower().Trim() == "get")
