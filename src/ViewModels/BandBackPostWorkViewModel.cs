@@ -554,27 +554,27 @@ namespace SnsPro.ViewModels
                     }
                 }
 
-                BandWorkAccount backWorkAccount2 = new BandWorkAccount();
+                BandWorkAccount newBackWorkAccount = new BandWorkAccount();
                 // The tick is the property name of this account in bandBackWorkJObject, and
                 // SelectDelWork and BackWorkAccountJsonEdit find the account by it. It must differ
                 // between accounts, because JObject.Add throws on a duplicate property name.
-                backWorkAccount2.tick = DateTime.Now.Ticks.ToString();
+                newBackWorkAccount.tick = DateTime.Now.Ticks.ToString();
                 // idx is the 1-based display position. Deletes renumber it, so it cannot serve as
                 // a key.
-                backWorkAccount2.idx = (backWorkList.Count + 1).ToString();
-                backWorkAccount2.workAccountId = accountId;
-                backWorkAccount2.workAccountPwd = accountPwd;
-                backWorkAccount2.workAccountLoginType = selectLoginType;
+                newBackWorkAccount.idx = (backWorkList.Count + 1).ToString();
+                newBackWorkAccount.workAccountId = accountId;
+                newBackWorkAccount.workAccountPwd = accountPwd;
+                newBackWorkAccount.workAccountLoginType = selectLoginType;
                 // Each account gets its own copies of the combo lists so that its row can bind to
                 // them.
-                backWorkAccount2.workAccountLoginTypeList = loginTypeList.Clone();
-                backWorkAccount2.workDelayList = workDelayList.Clone();
-                backWorkAccount2.workDelay = workDelay;
+                newBackWorkAccount.workAccountLoginTypeList = loginTypeList.Clone();
+                newBackWorkAccount.workDelayList = workDelayList.Clone();
+                newBackWorkAccount.workDelay = workDelay;
 
                 // backWorkAccount 로컬 저장
-                BackWorkAccountJsonSave(backWorkAccount2);
+                BackWorkAccountJsonSave(newBackWorkAccount);
 
-                backWorkList.Add(backWorkAccount2);
+                backWorkList.Add(newBackWorkAccount);
 
                 accountId = string.Empty;
                 accountPwd = string.Empty;
