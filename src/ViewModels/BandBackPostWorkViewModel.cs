@@ -603,8 +603,7 @@ namespace SnsPro.ViewModels
 
             try
             {
-                int nIndex = objSaveFileDlg.FilterIndex;
-                if (nIndex == 1)
+                if (objSaveFileDlg.FilterIndex == 1)
                 {
                     int nCnt = 0;
                     // 파일에 쓰기
