@@ -705,10 +705,10 @@ namespace SnsPro.ViewModels
         public Win_ChannelListBoxViewModel _win_ChanelListBox;
         public void UsingDispatcherMessage(string msg)
         {
-            DispatcherService.Invoke((System.Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 Module_Main.ShowMessageBox("", msg);
-            }));
+            });
         }
 
         public void WorkStart()
@@ -725,7 +725,7 @@ namespace SnsPro.ViewModels
 
             if (isPostWork && Module_Main.kakaoBackWorkThread != null && Module_Main.kakaoBackWorkThread.IsAlive)
             {
-                DispatcherService.Invoke((System.Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowQuestionBox("", "게시글 등록 작업을 정지하시겠습니까?");
                     if (!Module_Main.IsYesNo)
@@ -733,18 +733,18 @@ namespace SnsPro.ViewModels
                     AddLog("게시글 등록 작업정지");
                     WorkLogModify();
                     WorkProgressControl("");
-                }));
+                });
                 if (!Module_Main.IsYesNo)
                     return;
                 Module_Main.kakaoBackWorkThread.Abort();
                 kakaoChromeWorker.driver?.Quit();
                 kakaoChromeWorker.driver = null;
                 kakaoChromeWorker.mainKakaoWorkAccount.displayWorkAccountState = "작업 실패";
-                DispatcherService.Invoke((System.Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     postFailedStateNum = (int.Parse(postFailedStateNum) + int.Parse(postWaitStateNum)).ToString();
                     postWaitStateNum = "0";
-                }));
+                });
                 isPostWork = false;
                 return;
             }
@@ -885,10 +885,10 @@ namespace SnsPro.ViewModels
                     continue;
                 workAccount.workAccountChanel = chanel;
                 int index = 1;
-                DispatcherService.Invoke((System.Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     postWaitStateNum = workPostCnt.ToString();
-                }));
+                });
                 foreach (Post workPost in workPostList)
                 {
                     if (!workPost.isChecked)
@@ -917,11 +917,11 @@ namespace SnsPro.ViewModels
                         {
                             AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업성공");
                             WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업성공");
-                            DispatcherService.Invoke((System.Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postOkStateNum = (int.Parse(postOkStateNum) + 1).ToString();
-                            }));
+                            });
 
                         }
                         else
@@ -936,11 +936,11 @@ namespace SnsPro.ViewModels
                                 AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업실패");
                                 WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업실패");
                             }
-                            DispatcherService.Invoke((System.Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postFailedStateNum = (int.Parse(postFailedStateNum) + 1).ToString();
-                            }));
+                            });
                         }
                         AddLog("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
                         WorkLogModify("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
@@ -952,11 +952,11 @@ namespace SnsPro.ViewModels
                         {
                             AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업성공");
                             WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업성공");
-                            DispatcherService.Invoke((System.Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postOkStateNum = (int.Parse(postOkStateNum) + 1).ToString();
-                            }));
+                            });
 
                         }
                         else
@@ -971,11 +971,11 @@ namespace SnsPro.ViewModels
                                 AddLog("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업실패");
                                 WorkLogModify("[ " + workAccount.workAccountId + " ]계정 [ " + workAccount.workAccountChanel.name + " ]채널 " + index + " / " + workPostCnt + " 작업실패");
                             }
-                            DispatcherService.Invoke((System.Action)(() =>
+                            DispatcherService.Invoke(() =>
                             {
                                 postWaitStateNum = (int.Parse(postWaitStateNum) - 1).ToString();
                                 postFailedStateNum = (int.Parse(postFailedStateNum) + 1).ToString();
-                            }));
+                            });
                         }
                         AddLog("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
                         WorkLogModify("작업 딜레이 [ " + workAccount.workDelay + " ] 초 후 다음 글 작성");
@@ -1092,10 +1092,10 @@ namespace SnsPro.ViewModels
                     workAccount.workDelayList = workDelayList.Clone<ObservableCollection<string>>();
                     workAccount.workDelay = workDelay;
                     KakaoWorkAccountJsonSave(workAccount);
-                    DispatcherService.Invoke((System.Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         backWorkList.Add(workAccount);
-                    }));
+                    });
                 }
                 AddLog("작업 데이터 불러오기 완료하였습니다.");
             });
@@ -1249,14 +1249,14 @@ namespace SnsPro.ViewModels
                             workAccount.displayChanel = "채널을 선택해주세요.";
                             if (!importAccountList.Contains(workAccount.workAccountId))
                             {
-                                DispatcherService.Invoke((System.Action)(() =>
+                                DispatcherService.Invoke(() =>
                                {
                                    importAccountList.Add(workAccount.workAccountId);
                                    if (selectAccount.Equals(string.Empty))
                                    {
                                        selectAccount = workAccount.workAccountId;
                                    }
-                               }));
+                               });
 
                             }
                             AddLog("[ " + workAccount.workAccountId + " ]채널 조회 성공하였습니다.");
@@ -1336,14 +1336,14 @@ namespace SnsPro.ViewModels
 
             if (isGetPost && Module_Main.kakaoGetPostThread != null && Module_Main.kakaoGetPostThread.IsAlive)
             {
-                DispatcherService.Invoke((System.Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowQuestionBox("", "게시글 조회를 정지하시겠습니까?");
                     if (!Module_Main.IsYesNo)
                         return;
                     AddLog("게시글 조회 정지");
                     WorkLogModify();
-                }));
+                });
                 if (!Module_Main.IsYesNo)
                     return;
                 Module_Main.kakaoGetPostThread.Abort();
@@ -1489,10 +1489,10 @@ namespace SnsPro.ViewModels
                         UsingDispatcherMessage("선택한 폴더내에 파일이 없습니다.");
                         return;
                     }
-                    DispatcherService.Invoke((System.Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         postList.Clear();
-                    }));
+                    });
                     foreach (DirectoryInfo folder in dInfo.GetDirectories())
                     {
                         var parsePost = new Post();
@@ -1522,10 +1522,10 @@ namespace SnsPro.ViewModels
                             }
                         }
                         parsePost.postImageCnt = parsePost.postImageList.Count.ToString();
-                        DispatcherService.Invoke((System.Action)(() =>
+                        DispatcherService.Invoke(() =>
                         {
                             postList.Add(parsePost);
-                        }));
+                        });
                     }
                 }
             }
@@ -1589,8 +1589,7 @@ namespace SnsPro.ViewModels
             StreamWriter sw = new StreamWriter(fs, Encoding.Default);
             try
             {
-                int i = dlg.FilterIndex;
-                switch (i)
+                switch (dlg.FilterIndex)
                 {
                     case 1:
                         {
@@ -1613,10 +1612,10 @@ namespace SnsPro.ViewModels
                         }
                         break;
                 }
-                DispatcherService.Invoke((System.Action)(() =>
+                DispatcherService.Invoke(() =>
                 {
                     Module_Main.ShowMessageBox("", "바탕화면에 저장 완료되었습니다.");
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -1686,11 +1685,11 @@ namespace SnsPro.ViewModels
                 }
                 catch (System.Exception ex)
                 {
-                    DispatcherService.Invoke((System.Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         AddLog("카스 게시글 저장 실패되었습니다.");
                         Module_Main.ShowMessageBox("", "게시글 저장을 실패하였습니다. => " + ex.ToString());
-                    }));
+                    });
                 }
             });
             Module_Main.saveThread.IsBackground = true;
@@ -1717,7 +1716,7 @@ namespace SnsPro.ViewModels
             if (!Module_Main.IsYesNo)
                 return;
 
-            DispatcherService.Invoke((System.Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 postList.Clear();
                 foreach (Post post in postNotDelList)
@@ -1729,7 +1728,7 @@ namespace SnsPro.ViewModels
                 {
                     postList[index].idx = (index + 1).ToString();
                 }
-            }));
+            });
         }
         #endregion
         #region [작업] - 선택삭제
@@ -1751,7 +1750,7 @@ namespace SnsPro.ViewModels
             if (!Module_Main.IsYesNo)
                 return;
 
-            DispatcherService.Invoke((System.Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 foreach (var work in workDelList)
                 {
@@ -1777,7 +1776,7 @@ namespace SnsPro.ViewModels
                 {
                     backWorkList[index].idx = (index + 1).ToString();
                 }
-            }));
+            });
             JsonController.SaveKakaoWorkJson();
         }
         public void AllDelWork()
@@ -1806,7 +1805,7 @@ namespace SnsPro.ViewModels
         #endregion
         public void WorkProgressControl(string status)
         {
-            DispatcherService.Invoke((System.Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 if (status.Equals("ing"))
                 {
@@ -1829,7 +1828,7 @@ namespace SnsPro.ViewModels
                     workProgressBarBlock2 = "#61677e";
                     workProgressBarBlock3 = "#61677e";
                 }
-            }));
+            });
         }
 
         public void SelectFile()
@@ -1910,17 +1909,17 @@ namespace SnsPro.ViewModels
                     workAccount.workDelayList = workDelayList.Clone<ObservableCollection<string>>();
                     workAccount.workDelay = workDelay;
                     KakaoWorkAccountJsonSave(workAccount);
-                    DispatcherService.Invoke((System.Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         backWorkList.Add(workAccount);
-                    }));
+                    });
                 }
                 if (backWorkList.Count == 0)
                 {
-                    DispatcherService.Invoke((System.Action)(() =>
+                    DispatcherService.Invoke(() =>
                     {
                         Module_Main.ShowMessageBox("", "파일의 형식을 재확인해주세요.");
-                    }));
+                    });
                 }
             });
             Module_Main.fileThread.ApartmentState = ApartmentState.STA;
@@ -1929,7 +1928,7 @@ namespace SnsPro.ViewModels
         }
         public void WorkLogModify(string text = "")
         {
-            DispatcherService.Invoke((System.Action)(() =>
+            DispatcherService.Invoke(() =>
             {
                 if (text.Equals(string.Empty))
                 {
@@ -1940,7 +1939,7 @@ namespace SnsPro.ViewModels
                 {
                     workLogText = text;
                 }
-            }));
+            });
         }
         public void LogOut()
         {

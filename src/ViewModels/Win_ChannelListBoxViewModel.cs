@@ -122,7 +122,7 @@ namespace SnsPro.ViewModels
         public void Save()
         {
             // Set when any checked channel has an empty url. It decides workPublicEnabled below.
-            bool cntZeroUrl = false;
+            bool hasEmptyUrl = false;
 
             string chanelName = string.Empty;
             int cntChecked = 0;
@@ -146,13 +146,13 @@ namespace SnsPro.ViewModels
 
                     if (fChanel.url.Equals(string.Empty))
                     {
-                        cntZeroUrl = true;
+                        hasEmptyUrl = true;
                     }
                 }
             }
 
             //url이 0인 채널이 선택됨
-            if (cntZeroUrl)
+            if (hasEmptyUrl)
             {
                 workAccount.workPublicEnabled = true;
             }
