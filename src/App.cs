@@ -31,7 +31,7 @@ namespace SnsPro
                 window.Show();
 
 
-                // nOTICON 리소스 선언
+                // NotifyIcon 리소스 선언
                 notifyIcon = (TaskbarIcon)FindResource("NotifyIcon");
 
                 (notifyIcon.DataContext as ViewModels.NotifyIconViewModel).mainWindowModel = mainWindowModel;

@@ -28,13 +28,13 @@ namespace SnsPro.Windows
         /// The OK button reports "Yes" before closing so the answer is recorded while the dialog
         /// still exists.
         /// </summary>
-        private void IMG_CLOSE_MouseLeftButtonDown1(object sender, MouseButtonEventArgs e)
+        private void bd_OK_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Module_Main.YesNo("Yes");
             Close();
         }
 
-        private void IMG_CLOSE_MouseLeftButtonDown2(object sender, MouseButtonEventArgs e)
+        private void bd_Cancel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Module_Main.YesNo("No");
             Close();
