@@ -42,11 +42,11 @@ namespace SnsPro.Windows
         }
 
         //backchrome
-        public Win_WebBrowser(BandBackPostWorkViewModel baackPostView, BackChromeWork backChromeWorker, bool isPreview = false)
+        public Win_WebBrowser(BandBackPostWorkViewModel backPostView, BackChromeWork backChromeWorker, bool isPreview = false)
         {
             InitializeComponent();
 
-            backPostWorkViewModel = baackPostView;
+            backPostWorkViewModel = backPostView;
             gChrome = new GChrome(this);
             resultLog = logTextBlock;
             gBackChromeWorker = backChromeWorker;
