@@ -20,7 +20,7 @@ namespace SnsPro.Utils
 
         void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
-            ScrollIntoFirstSelectedItem1(sender);
+            ScrollIntoLastItem(sender);
         }
 
         protected override void OnDetaching()
@@ -56,7 +56,7 @@ namespace SnsPro.Utils
                 listBox.ScrollIntoView(list[0]);
         }
 
-        static void ScrollIntoFirstSelectedItem1(object sender)
+        static void ScrollIntoLastItem(object sender)
         {
             var listBox = sender as ListView;
             if (listBox == null)

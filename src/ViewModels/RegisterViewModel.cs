@@ -116,7 +116,7 @@ namespace SnsPro.ViewModels
         private string TempId;
         private bool IsChkId = false;
         private bool IsCert = false;
-        private string TempEamil = String.Empty;
+        private string TempEmail = String.Empty;
 
         private string OTP = String.Empty;
         public RegisterViewModel(MainWindowViewModel mainWindowViewModel)
@@ -125,7 +125,7 @@ namespace SnsPro.ViewModels
         }
         public void Init()
         {
-            userPhoneNum = userPhoneNumConfirm = userName = userEmail = userPwdConfirm = userPwd = userId = TempEamil = String.Empty;
+            userPhoneNum = userPhoneNumConfirm = userName = userEmail = userPwdConfirm = userPwd = userId = TempEmail = String.Empty;
             IsChkId = IsCert = false;
 
             TempId = OTP = String.Empty;
@@ -329,11 +329,11 @@ namespace SnsPro.ViewModels
             RepData repData = ApiHelper.CheckedEmail(userEmail);
             if (repData.resultData.ToString() == "True")
             {
-                TempEamil = userEmail;
+                TempEmail = userEmail;
             }
             else
             {
-                TempEamil = string.Empty;
+                TempEmail = string.Empty;
             }
         }
         #endregion
@@ -376,7 +376,7 @@ namespace SnsPro.ViewModels
                 return false;
             }
 
-            if (TempEamil != userEmail)
+            if (TempEmail != userEmail)
             {
                 Module_Main.ShowMessageBox("", "이메일 중복확인 후 다시시도 해주세요.");
                 return false;
