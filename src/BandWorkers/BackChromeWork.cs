@@ -1321,8 +1321,6 @@ namespace SnsPro.BandWorkers
         /// </summary>
         public void SetCookie()
         {
-            Cef.GetGlobalCookieManager();
-
             var cookies = mainBackWorkAccount.customCookie.Split(new char[] { '$' });
 
             var cookieManager = Cef.GetGlobalCookieManager();

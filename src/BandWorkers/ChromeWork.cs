@@ -70,9 +70,9 @@ namespace SnsPro.BandWorkers
                 var Url = workAccount.userNoHeader["Url"];
 
                 //? 20210123 : GET으로 수정
-                var userNo = Helper.WebController.GET(Url, workAccount.cookies, Encoding.UTF8, null, header, true);
+                var userResponse = Helper.WebController.GET(Url, workAccount.cookies, Encoding.UTF8, null, header, true);
 
-                Newtonsoft.Json.Linq.JObject parsepage = Newtonsoft.Json.Linq.JObject.Parse(userNo);
+                Newtonsoft.Json.Linq.JObject parsepage = Newtonsoft.Json.Linq.JObject.Parse(userResponse);
                 // A reply without result_data, or without result_data.user_no, counts as failure
                 // rather than an empty number.
                 if (parsepage["result_data"] == null)
@@ -136,20 +136,20 @@ namespace SnsPro.BandWorkers
                 Newtonsoft.Json.Linq.JObject parsepage = Newtonsoft.Json.Linq.JObject.Parse(bandListPostResult);
                 // If result_data or items is missing, the loop below throws and the method returns
                 // null.
-                Newtonsoft.Json.Linq.JArray jaFeeds = (Newtonsoft.Json.Linq.JArray)parsepage["result_data"]["items"];
+                Newtonsoft.Json.Linq.JArray bandItems = (Newtonsoft.Json.Linq.JArray)parsepage["result_data"]["items"];
                 var workAccountBandList = new List<SnsPro.Models.Band>();
-                foreach (var jsonObject in jaFeeds)
+                foreach (var jsonObject in bandItems)
                 {
-                    Models.Band popularBand = new SnsPro.Models.Band();
+                    Models.Band band = new SnsPro.Models.Band();
                     // Every item must have band.band_no, band.name and band.member_count, or the
                     // whole list fails with null.
-                    popularBand.no = jsonObject["band"]["band_no"].ToString();
+                    band.no = jsonObject["band"]["band_no"].ToString();
                     // Names are HTML-decoded after JSON parsing, so an escaped quote in a name
                     // cannot break the JSON.
-                    popularBand.name = System.Web.HttpUtility.HtmlDecode(jsonObject["band"]["name"].ToString());
-                    popularBand.memberCnt = jsonObject["band"]["member_count"].ToString();
+                    band.name = System.Web.HttpUtility.HtmlDecode(jsonObject["band"]["name"].ToString());
+                    band.memberCnt = jsonObject["band"]["member_count"].ToString();
 
-                    workAccountBandList.Add(popularBand);
+                    workAccountBandList.Add(band);
                 }
 
                 return workAccountBandList;
@@ -171,8 +171,6 @@ namespace SnsPro.BandWorkers
         /// </summary>
         public void SetCookie()
         {
-            CefSharp.Cef.GetGlobalCookieManager();
-
             string[] cookies = mainWorkAccount.customCookie.Split('$');
 
             var globalCookieManager = CefSharp.Cef.GetGlobalCookieManager();
