@@ -447,7 +447,7 @@ namespace SnsPro
                     messageBox.Label_Title.Content = Title;
 
                 if (string.IsNullOrEmpty(messageBox.Label_Title.Content.ToString()))
-                    messageBox.Label_Title.Content = "SNS등록기PRO";
+                    messageBox.Label_Title.Content = productName;
 
                 string[] Rows = Prompt.Split('\n');
                 if (Rows.Length == 1)
@@ -506,7 +506,7 @@ namespace SnsPro
                     messageBox.Label_Title.Content = Title;
 
                 if (string.IsNullOrEmpty(messageBox.Label_Title.Content.ToString()))
-                    messageBox.Label_Title.Content = "SNS등록기PRO";
+                    messageBox.Label_Title.Content = productName;
 
                 string[] Rows = Prompt.Split('\n');
                 if (Rows.Length == 1)
